@@ -1,0 +1,164 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using RenleTra;
+using GarteBex;
+
+
+namespace EGSolarUI
+{
+    /// <summary>
+    /// Interaction logic for UCPanelArrayDetails.xaml
+    /// </summary>
+    public partial class UCPanelArrayDetails : UserControl
+    {
+
+        #region private
+        private UCPanelLibrary UCPanelLib;
+        private UCPanelSpec UCPanelSpec;
+        /// <summary>
+        /// Holds the spacing snapshot taken just before the spacing dialog opens, so Cancel can put
+        /// it back.
+        /// </summary>
+        public EGSPanelSpacing.EGSPanelSpacingCareTaker PanelSpacingCaretaker;
+        private bool OnlyInfo = false;
+        EGFormsDlgHost UCPSpacing;
+        private EGSPanelsArray CurrentPanelsArray
+        {
+            get
+            {
+                return this.DataContext as EGSPanelsArray;
+            }
+        }
+        #endregion
+
+        #region public_methods 
+        public UCPanelArrayDetails()
+        {
+            InitializeComponent();
+        }
+        
+        /// <summary>
+        /// Controls are touched only on a real change. Info-only mode locks preferences and angles
+        /// and turns the spec button into a read-only view.
+        /// </summary>
+        public void SetOnlyInfo(bool value)
+        {
+            if (value != OnlyInfo)
+                {
+                    OnlyInfo = value;
+                    SetSolarParametersEnabled(!OnlyInfo);
+                    
+                }
+        }
+        #endregion
+
+        private void BtnAllPanelSpecs_Click(object sender, RoutedEventArgs e)
+        {
+            // In edit mode the button picks a spec from the library. In info-only mode it shows
+            // the array's current spec.
+            if (!OnlyInfo)
+            { 
+                UCPanelLib = new UCPanelLibrary();
+                UCPanelLib.DataContext = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary;
+
+                EGUIHelper.ShowDialogPopup(new EGDlgHost("All Panel Specifications", UCPanelLib, DlgButtonStyle.OkCancel));
+                EGID theID = UCPanelLib.SelectedPanelSpecID;
+                // A null ID is taken as no selection, leaving the array and its label unchanged.
+                if (theID != null && CurrentPanelsArray != null)
+                {
+                    CurrentPanelsArray.SetPanelSpecID(theID);
+                    EGSPanelSpec currPanelSpec = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(theID);
+                    txtPanelSpec.Content = currPanelSpec.Name;
+                }
+            }
+            else if (CurrentPanelsArray != null)
+            {
+                this.UCPanelSpec = new UCPanelSpec();
+                this.UCPanelSpec.ParentPanelLibrary = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary;
+
+                //PanelSpec instance from library and set the panelspec instance to usercontrol
+                EGSPanelSpec thepanelspec = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(CurrentPanelsArray.PanelSpecId);
+                this.UCPanelSpec.DataContext = thepanelspec;
+                
+                EGUIHelper.ShowDialogPopup(new EGDlgHost("Panel Specifications", UCPanelSpec, DlgButtonStyle.OkCancel));
+
+            }
+        }
+     
+        private void Dlg_OKClickedSpacing(object sender, RoutedEventArgs e)
+        {
+            // OK keeps the edited spacing and closes the host while it is still showing.
+            CurrentPanelsArray.PanelSpacing.SaveMemento();
+            if (UCPSpacing != null)
+            {
+                UCPSpacing.Close();
+            }
+        }
+
+        private void Dlg_CancelClickedSpacing(object sender, RoutedEventArgs e)
+        {
+            if (PanelSpacingCaretaker != null)
+            {
+                // Cancel restores the spacing saved when the dialog was opened.
+                CurrentPanelsArray.PanelSpacing.RestoreMemento(PanelSpacingCaretaker.Memento);
+            }
+            
+        }
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            var context = this.DataContext;
+
+        }
+
+        private void SetSolarParametersEnabled(bool bEnable)
+        {
+            xarraypref.IsEnabled = bEnable;
+            ucArrayPlacementAngles.IsEnabled = bEnable;
+        }
+
+        private void UpdateArrayDetails()
+        {
+            EGSPanelsArray theArrayDetails = CurrentPanelsArray;
+
+            //Force UI update, otherwise sometimes it won't be updated correctly. 
+            this.DataContext = null;
+            // Going through null forces every binding to re-evaluate even though the object is the
+            // same.
+            this.DataContext = theArrayDetails;
+        }
+        private void PanelSpacing_Click(object sender, RoutedEventArgs e)
+        {
+            if (CurrentPanelsArray != null && CurrentPanelsArray.PanelSpacing != null)
+            {
+                UCPanelsAndRowsSpacing UCPanelsAndRowsSpacing = new UCPanelsAndRowsSpacing();
+                UCPanelsAndRowsSpacing.DataContext = CurrentPanelsArray.PanelSpacing;
+                UCPanelsAndRowsSpacing.IsSpacingEditable = !OnlyInfo;
+                UCPSpacing = new EGFormsDlgHost("Panels and rows spacing", UCPanelsAndRowsSpacing);
+                UCPSpacing.OKClicked += Dlg_OKClickedSpacing;
+                UCPSpacing.CancelClicked += Dlg_CancelClickedSpacing;
+                PanelSpacingCaretaker = new EGSPanelSpacing.EGSPanelSpacingCareTaker();
+                // The snapshot must be taken before ShowDialog, because the dialog edits
+                // PanelSpacing directly through its DataContext.
+                PanelSpacingCaretaker.Memento = CurrentPanelsArray.PanelSpacing.SaveMemento();
+                UCPSpacing.ShowDialog();
+                // ShowDialog blocks until the host closes. Clearing the field afterwards limits
+                // the OK handler to a host that is still open.
+                UCPSpacing = null;
+            }
+        }
+
+        private void UcEGSArrayTiltAngleByPlacementChanged(object sender,
+           EventArgs e)
+        {
+            if (CurrentPanelsArray != null)
+            {
+                // Tilt is recomputed from the new placement before the azimuth is reset, then the
+                // bindings are refreshed to show both.
+                CurrentPanelsArray.UpdatTiltByPlacement();
+                CurrentPanelsArray.SetDefaultAzimuth();
+                UpdateArrayDetails();
+            }
+        }
+       }
+}
