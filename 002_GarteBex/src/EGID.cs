@@ -34,7 +34,7 @@ namespace GarteBex
         /// <returns></returns>
         public override bool Equals(object obj)
         {
-            return base.Equals(obj);
+            return obj is EGID other && other.m_id == m_id;
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace GarteBex
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_id.GetHashCode();
         }
 
         /// <summary>

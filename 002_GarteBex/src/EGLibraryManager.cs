@@ -83,11 +83,11 @@ namespace GarteBex
             if (nullList.Any())
             {
                 string names = string.Join(",", nullList.Select(x => x.Name));
-                EGSolarApp.Instance().UserResponse.
+                GarteBexApp.Instance().UserResponse.
                     ShowErrorMessage(
                     $"Following panel libraries do not contain panel specifications, hence will not be saved \n{names}", "EG Panel library");
                 // Empty libraries are removed from the manager and their CSV files are deleted.
-                EGSolarApp.Instance().LibManager.RemoveLibs(nullList);
+                GarteBexApp.Instance().LibManager.RemoveLibs(nullList);
             }
         }
 
@@ -224,17 +224,17 @@ namespace GarteBex
                     else
                     {
                         var message = string.Join("\n", errorTypes.Select(x => x.ToMessage()));
-                        EGSolarApp.Instance().UserResponse.ShowErrorMessage(message, "EGLibrary manager");
+                        GarteBexApp.Instance().UserResponse.ShowErrorMessage(message, "EGLibrary manager");
                     }
                 }
                 else
                 {
-                    EGSolarApp.Instance().UserResponse.ShowErrorMessage(EGError.PanelLibraryAlreadyImported.ToMessage(), "EGLibrary manager");
+                    GarteBexApp.Instance().UserResponse.ShowErrorMessage(EGError.PanelLibraryAlreadyImported.ToMessage(), "EGLibrary manager");
                 }
             }
             catch (Exception)
             {
-                EGSolarApp.Instance().UserResponse.ShowErrorMessage(EGError.PanelDataCSVAlreadyInUse.ToMessage(), "EGLibrary manager");
+                GarteBexApp.Instance().UserResponse.ShowErrorMessage(EGError.PanelDataCSVAlreadyInUse.ToMessage(), "EGLibrary manager");
             }
             return pLib;
         }

@@ -235,7 +235,10 @@ namespace GarteBex
             panelspec.SetId(new EGID(nextId));
             // add to list
             m_PanelSpecs.Add(panelspec);
-            panelspec.SetDefaultPartNum();
+            if (string.IsNullOrEmpty(panelspec.PartNumber))
+            {
+                panelspec.SetDefaultPartNum();
+            }
         }
 
         /// <summary>

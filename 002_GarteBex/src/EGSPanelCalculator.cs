@@ -165,14 +165,15 @@ namespace GarteBex
                                     if(!(bdry2d.EnclosesPoint(BLpt) && bdry2d.EnclosesPoint(BTpt) 
                                         && bdry2d.EnclosesPoint(BRpt) && bdry2d.EnclosesPoint(TRpt)))
                                     {
-                                        for (int i = 1; i < m_bdryVertices.Count(); i++)
+                                        int n = m_bdryVertices.Count();
+                                        bool crosses = false;
+                                        for (int i = 0; i < n && !crosses; i++)
                                         {
-                                            if (panelBdryBox.CheckSegIntersection(m_bdryVertices.ElementAt(i), m_bdryVertices.ElementAt(i - 1)))
-                                            {
-                                                break;
-                                            }
+                                            crosses = panelBdryBox.CheckSegIntersection(m_bdryVertices.ElementAt((i + 1) % n), m_bdryVertices.ElementAt(i));
+                                        }
+                                        if (!crosses)
+                                        {
                                             PanelLoc.Add(BLpt);
-
                                         }
                                     }
                                 }
@@ -181,14 +182,15 @@ namespace GarteBex
                             {
                                 if (!panelBdryBox.AreAllPointsInside(m_Bdry.Vertices))
                                 {
-                                    for (int i = 1; i < m_Bdry.VertexCount-1; i++)
+                                    int n = m_Bdry.VertexCount;
+                                    bool crosses = false;
+                                    for (int i = 0; i < n && !crosses; i++)
                                     {
-                                        if (panelBdryBox.SegIntersects1(m_Bdry.Vertices.ElementAt(i - 1), m_Bdry.Vertices.ElementAt(i)))
-                                        {
-                                            break;
-                                        }
+                                        crosses = panelBdryBox.SegIntersects1(m_Bdry.Vertices.ElementAt(i), m_Bdry.Vertices.ElementAt((i + 1) % n));
+                                    }
+                                    if (!crosses)
+                                    {
                                         PanelLoc.Add(BLpt);
-
                                     }
                                 }
                             }

@@ -1,3 +1,4 @@
+using RenleTra;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -181,7 +181,7 @@ namespace GarteBex
                 string confStr = $"Array(s) {allArrName} do not contain energy calculations, do you want to calculate energy analysis for them?";
 
                 var response = GarteBexApp.Instance().UserResponse.GetYesNoConfirmation(confStr, "GarteBex");
-                if (response == UserResponseResult.Yes)
+                if (response == UserResponseResult.eYes)
                 {
                     CalculateEnergyAnalysisForAllArrays();
                 }

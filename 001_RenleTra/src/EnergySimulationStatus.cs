@@ -1,0 +1,4 @@
+namespace RenleTra
+{
+    public enum EnergySimulationStatus { Notdone, Done }
+}
