@@ -20,9 +20,9 @@ namespace EGSolarUI
 
         #region Private members
 
-        private EGSolarDocument CurrentDoc
+        private GarteBexDocument CurrentDoc
         {
-            get { return this.DataContext as EGSolarDocument; }
+            get { return this.DataContext as GarteBexDocument; }
         }
 
         #endregion

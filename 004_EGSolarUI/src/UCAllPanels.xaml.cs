@@ -46,9 +46,9 @@ namespace EGSolarUI
             // Nothing is removed unless a spec is selected and the user answers YES.
             if(null != SelectedPanelSpecID)
             {
-                var userResponse = EGSolarApp.Instance().UserResponse;
+                var userResponse = GarteBexApp.Instance().UserResponse;
                 string strCaption = "EG Panel Library";
-                if (UserResponseResult.YES == userResponse.GetYesNoConfirmation(
+                if (UserResponseResult.eYes == userResponse.GetYesNoConfirmation(
                     "Are you sure you want to delete the panel specification?", strCaption))
                 {
                     EGSPanelSpec panelSpec = CurrentLibrary.GetPanelSpec(SelectedPanelSpecID);

@@ -44,9 +44,9 @@ namespace EGSolarUI
 
         private void CalculateEnergyDataForCurrentArray()
         {
-            // The calculation runs only while the status is NOTDONE, so reopening the dialog
+            // The calculation runs only while the status is Notdone, so reopening the dialog
             // reuses the existing results.
-            if (currentArray.ArrayEngSimStatus == EnergySimulationStatus.ENERGYSIM_NOTDONE)
+            if (currentArray.ArrayEngSimStatus == EnergySimulationStatus.Notdone)
             {
                 currentArray.CalculateEnergyInfo();
                 EGLogger.Instance().Log.Info("Energy analysis calculated for current array");
@@ -66,7 +66,7 @@ namespace EGSolarUI
             ucEnergyIpParameters.btnRestore.Visibility = Visibility.Collapsed;
             // The location panel shows the document's location, not the array, and it is read-only
             // in this dialog.
-            ucLocDetail.DataContext = EGSolarApp.Instance().TheDocument.LocationDetails;
+            ucLocDetail.DataContext = GarteBexApp.Instance().TheDocument.LocationDetails;
             ucLocDetail.SetSolarParametersAndNameEnabled(false);
             // The calculation runs after the location panel is set up, on each load.
             CalculateEnergyDataForCurrentArray();

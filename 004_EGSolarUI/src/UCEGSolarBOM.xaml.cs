@@ -12,6 +12,7 @@ using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 
 using GarteBex;
+using EGSolarBOM;
 using RenleTra;
 
 namespace EGSolarUI
@@ -33,7 +34,7 @@ namespace EGSolarUI
             {   
                 // Cleared first so the recalculation below starts from an empty list of generated
                 // parts. A null list is left as it is.
-                EGSBOMDetails theBOM = EGSolarApp.Instance().TheDocument.BOM;
+                EGSBOMDetails theBOM = GarteBexApp.Instance().TheDocument.BOM;
                 if (theBOM.AutomaticallyGeneratedParts != null) theBOM.AutomaticallyGeneratedParts.Clear();
                 
                 // Setting data context of whole BOM User Control
@@ -47,7 +48,7 @@ namespace EGSolarUI
 
                 // In trial mode the export button is disabled and dimmed to show it cannot be
                 // used.
-                if (EGSolarApp.Instance().TrialMode == true)
+                if (GarteBexApp.Instance().TrialMode == true)
                 {
                     btnBOMExportToCSV.IsEnabled = false;                    
                     btnBOMExportToCSV.Opacity   = 0.5;

@@ -27,7 +27,7 @@ namespace EGSolarUI
         {
             InitializeComponent();
             // Taken once at construction from the current document.
-            this.DataContext = EGSolarApp.Instance().TheDocument.EnergyAnalysis;
+            this.DataContext = GarteBexApp.Instance().TheDocument.EnergyAnalysis;
         }
 
         #endregion

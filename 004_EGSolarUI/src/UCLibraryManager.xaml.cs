@@ -119,7 +119,7 @@ namespace EGSolarUI
             // With no library selected there is nothing to remove, and no prompt is shown.
             if (this.SelectedLibrary != null)
             {
-                if (EGSolarApp.Instance().UserResponse.GetYesNoConfirmation("Are you sure you want to delete the library?", "EG Library Manager") == UserResponseResult.Yes)
+                if (GarteBexApp.Instance().UserResponse.GetYesNoConfirmation("Are you sure you want to delete the library?", "EG Library Manager") == UserResponseResult.eYes)
                 {
                     // This must run before RemovePanelLibrary, because CurrentLib searches
                     // PanelLibraries and finds nothing once the library is gone.

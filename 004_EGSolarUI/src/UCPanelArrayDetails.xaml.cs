@@ -60,7 +60,7 @@ namespace EGSolarUI
             if (!OnlyInfo)
             { 
                 UCPanelLib = new UCPanelLibrary();
-                UCPanelLib.DataContext = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary;
+                UCPanelLib.DataContext = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary;
 
                 EGUIHelper.ShowDialogPopup(new EGDlgHost("All Panel Specifications", UCPanelLib, DlgButtonStyle.OkCancel));
                 EGID theID = UCPanelLib.SelectedPanelSpecID;
@@ -68,17 +68,17 @@ namespace EGSolarUI
                 if (theID != null && CurrentPanelsArray != null)
                 {
                     CurrentPanelsArray.SetPanelSpecID(theID);
-                    EGSPanelSpec currPanelSpec = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(theID);
+                    EGSPanelSpec currPanelSpec = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(theID);
                     txtPanelSpec.Content = currPanelSpec.Name;
                 }
             }
             else if (CurrentPanelsArray != null)
             {
                 this.UCPanelSpec = new UCPanelSpec();
-                this.UCPanelSpec.ParentPanelLibrary = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary;
+                this.UCPanelSpec.ParentPanelLibrary = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary;
 
                 //PanelSpec instance from library and set the panelspec instance to usercontrol
-                EGSPanelSpec thepanelspec = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(CurrentPanelsArray.PanelSpecId);
+                EGSPanelSpec thepanelspec = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(CurrentPanelsArray.PanelSpecId);
                 this.UCPanelSpec.DataContext = thepanelspec;
                 
                 EGUIHelper.ShowDialogPopup(new EGDlgHost("Panel Specifications", UCPanelSpec, DlgButtonStyle.OkCancel));

@@ -41,16 +41,16 @@ namespace EGSolarUI
             //Check the value of the radio buttons 
             if (rbflatonroof.IsChecked == true)
             {
-                CurrPlacementPrefDetails.SetPanelPlacment(EGPanelPlacement.EGPanelPlacement_Flat);
+                CurrPlacementPrefDetails.SetPanelPlacment(EGPanelPlacement.flatonroof);
             }
             else
                 if (rbfacesundir.IsChecked == true)
             {
-                CurrPlacementPrefDetails.SetPanelPlacment(EGPanelPlacement.EGPanelPlacement_FaceSUnDir);
+                CurrPlacementPrefDetails.SetPanelPlacment(EGPanelPlacement.facesundir);
             }
             else
             {
-                CurrPlacementPrefDetails.SetPanelPlacment(EGPanelPlacement.EGPanelPlacement_TiltFaceAzimuth);
+                CurrPlacementPrefDetails.SetPanelPlacment(EGPanelPlacement.TiltfaceAzimuth);
             }
             
             // Raised only after the placement is stored, so listeners read the new value.
@@ -63,11 +63,11 @@ namespace EGSolarUI
             // state gives geographic north.
             if (rbroofline.IsChecked == true)
             {
-                CurrPlacementPrefDetails.SetPanelAlignment(EGPanelAlignment.EGPanelAlign_RoofLine);
+                CurrPlacementPrefDetails.SetPanelAlignment(EGPanelAlignment.roofline);
             }
             else
             {
-                CurrPlacementPrefDetails.SetPanelAlignment(EGPanelAlignment.EGPanelAlign_Geographic_N);
+                CurrPlacementPrefDetails.SetPanelAlignment(EGPanelAlignment.geonorth);
             }
         }
 
@@ -77,11 +77,11 @@ namespace EGSolarUI
             // gives staggered.
             if (rbrankandfile.IsChecked == true)
             {
-                CurrPlacementPrefDetails.SetPanelLayout(EGPanelLayout.EGPanelLayout_RandF);
+                CurrPlacementPrefDetails.SetPanelLayout(EGPanelLayout.rankandfile);
             }
             else
             {
-                CurrPlacementPrefDetails.SetPanelLayout(EGPanelLayout.EGPanelLayout_Staggered);
+                CurrPlacementPrefDetails.SetPanelLayout(EGPanelLayout.staggered);
             }
         }
     }

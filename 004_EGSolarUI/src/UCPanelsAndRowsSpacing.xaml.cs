@@ -82,7 +82,7 @@ namespace EGSolarUI
         {
             // The unit comes from the application's current panel library, not from this control's
             // DataContext.
-            string UOM = string.Format(" ({0})", EGSolarApp.Instance().TheDocument.CurrentPanelLibrary.LengthUOM.ToString());
+            string UOM = string.Format(" ({0})", GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.LengthUOM.ToString());
 
 
             // Appends, so the label keeps its text with " (unit)" added.

@@ -19,13 +19,13 @@ namespace EGSolarUI
         }
 
         /// <summary>
-        /// Null when DataContext is not an EGSolarDocument.
+        /// Null when DataContext is not an GarteBexDocument.
         /// </summary>
-        public EGSolarDocument CurrentDocument
+        public GarteBexDocument CurrentDocument
         {
             get
             {
-                return this.DataContext as EGSolarDocument;
+                return this.DataContext as GarteBexDocument;
             }
         }
 

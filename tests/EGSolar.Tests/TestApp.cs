@@ -33,7 +33,7 @@ namespace EGSolar.Tests
     public static class TestApp
     {
         public const string LibName = "TestPanels";
-        public const string Mfg = "Alpha Test Solar";
+        public const string Mfg = "Test Solar";
 
         public static string LibraryCsv(string mfg) =>
             $"ManufacturerName,{mfg}\nCurrency,USD\nUOMLength,mm\nUOMWeight,kg\nUOMCapacity,kW\n" +
