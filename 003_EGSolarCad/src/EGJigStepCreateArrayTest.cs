@@ -75,7 +75,7 @@ namespace EGSolarCad
                     EGID panelSpecId = jd.PanelArray.PanelSpecId;
                     if (panelSpecId != EGID.NullID)
                     {
-                        EGSPanelSpec pSpec = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(panelSpecId);
+                        EGSPanelSpec pSpec = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(panelSpecId);
                         if (pSpec != null)
                         {
                             // The hit point is snapped onto the placement plane and moved into
@@ -135,7 +135,7 @@ namespace EGSolarCad
                 EGID panelSpecId = jigData.PanelArray.PanelSpecId;
                 if (panelSpecId != EGID.NullID)
                 {
-                    EGSPanelSpec pSpec = EGSolarApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(panelSpecId);
+                    EGSPanelSpec pSpec = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(panelSpecId);
                     if (pSpec != null)
                     {
                         // Panel width is used as the row pitch and height as the column pitch,

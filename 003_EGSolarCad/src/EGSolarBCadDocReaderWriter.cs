@@ -37,9 +37,9 @@ namespace EGSolarCad
                 // document is left as it is.
                 if(memStream.Length > 0)
                 {
-                    var EGDoc = EGSolarDocument.DeserializeDoc(memStream);
+                    var EGDoc = GarteBexDocument.DeserializeDoc(memStream);
                     // initialize EGSolarApp
-                    EGSolarApp.Instance().InitializeDocument(EGDoc);
+                    GarteBexApp.Instance().InitializeDocument(EGDoc);
                 }
                 
             }
@@ -71,11 +71,11 @@ namespace EGSolarCad
                 {
                     ERXXrecordIO xrIO = new ERXXrecordIO(m_doc, "EGProductData");
                     MemoryStream memoryStream = new MemoryStream();
-                    EGSolarDocument.SerializeDoc(memoryStream);
+                    GarteBexDocument.SerializeDoc(memoryStream);
 
                     // In trial mode the freshly serialized data is discarded and the existing
                     // xrecord contents are written back, so the stored project stays as it was.
-                    if (EGSolarApp.Instance().TrialMode)
+                    if (GarteBexApp.Instance().TrialMode)
                     {
                         memoryStream = xrIO.ReadXrecord();
                     }

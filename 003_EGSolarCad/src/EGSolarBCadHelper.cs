@@ -40,7 +40,7 @@ namespace EGSolarCad
                     var arrayName = ERXBcadHelper.GetInvarientNameFromObjId(ids[ids.Length - 1]);
                     if(!string.IsNullOrEmpty(arrayName))
                     {
-                        array = EGSolarApp.Instance().TheDocument.GetObjectFromInvariantName(arrayName) as EGSPanelsArray;
+                        array = GarteBexApp.Instance().TheDocument.GetObjectFromInvariantName(arrayName) as EGSPanelsArray;
                     }
                 }
             } 
@@ -87,7 +87,7 @@ namespace EGSolarCad
             ObjectId arrayBlockId = ERXBcadHelper.CreateEmptyBlock(arr.InvariantName);
             foreach(var panelInst in arr.AllInstances)
             {
-                var pSpecBlockId = GetPanelSpecBlock(EGSolarApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(panelInst.PanelSpecId));
+                var pSpecBlockId = GetPanelSpecBlock(GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(panelInst.PanelSpecId));
                 // Maps the panel block's world axes onto the instance's width, height and normal
                 // directions at its location.
                 Matrix3d matrix = Matrix3d.AlignCoordinateSystem(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis, Vector3d.ZAxis, 
@@ -150,7 +150,7 @@ namespace EGSolarCad
         {
             Bricscad.ApplicationServices.Document doc = Application.DocumentManager.MdiActiveDocument;
             Teigha.DatabaseServices.Database db = doc.Database;
-            string trialNameHint = EGSolarApp.Instance().m_strTrialMarker;
+            string trialNameHint = GarteBexApp.Instance().m_strTrialMarker;
             using (DocumentLock docLock = doc.LockDocument())
             {
                 using (Transaction tr = doc.TransactionManager.StartTransaction())
