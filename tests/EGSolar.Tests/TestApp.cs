@@ -59,13 +59,16 @@ namespace EGSolar.Tests
         public static EGSPanelSpec Spec(string name) => GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.PanelSpecs.First(x => x.Name == name);
 
         /// <summary>
-        /// An array of count panels of the named spec of the current library.
+        /// An array of count panels of the named spec of the current library, with the given
+        /// orientation; placing the panels asks for its energy.
         /// </summary>
-        public static EGSPanelsArray AddArray(string specName, int count)
+        public static EGSPanelsArray AddArray(string specName, int count, double tiltDeg = 23.5, double azimuthDeg = 180)
         {
             var arr = new EGSPanelsArray();
             EGID id = Spec(specName).Id;
             arr.SetPanelSpecID(id);
+            arr.SetTiltDeg(tiltDeg);
+            arr.SetAzimuthDeg(azimuthDeg);
             var insts = new List<EGSPanelInstance>();
             for (int i = 0; i < count; i++)
             {

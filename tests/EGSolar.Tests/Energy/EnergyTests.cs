@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using GarteBex;
-using MathNet.Spatial.Euclidean;
 using RenleTra;
 using Xunit;
 
@@ -27,20 +26,6 @@ namespace EGSolar.Tests.Energy
             m_app.SetPVWattsAPIKey("TEST_KEY");
         }
 
-        /// <summary>An array of the given panels and orientation; placing the panels asks for its energy.</summary>
-        private EGSPanelsArray NewArray(int panels, double tiltDeg = 23.5, double azimuthDeg = 180)
-        {
-            EGID specId = TestApp.Spec("P300").Id;
-            var array = new EGSPanelsArray();
-            array.SetPanelSpecID(specId);
-            array.SetTiltDeg(tiltDeg);
-            array.SetAzimuthDeg(azimuthDeg);
-            array.SetPanelInstances(Enumerable.Range(0, panels)
-                .Select(i => new EGSPanelInstance(specId, new Point3D(i * 1000, 0, 0), UnitVector3D.XAxis, UnitVector3D.YAxis)));
-            m_app.TheDocument.AddPanelArray(array);
-            return array;
-        }
-
         private static decimal[] Months(EGProjectEnergyMonthlyData row) => new[]
         {
             row.JanData, row.FebData, row.MarData, row.AprData, row.MayData, row.JunData,
@@ -50,7 +35,7 @@ namespace EGSolar.Tests.Energy
         [Fact]
         public void ArrayEnergy_IsDone_WithTwelveMonthlyValues_AndTotalCapacityIsTheYearlyAC()
         {
-            EGSPanelsArray array = NewArray(10);
+            EGSPanelsArray array = TestApp.AddArray("P300", 10);
 
             EGEnergyInfo info = array.ArrayEnergyInfo;
             Assert.Equal(EnergySimulationStatus.Done, array.ArrayEngSimStatus);
@@ -66,8 +51,8 @@ namespace EGSolar.Tests.Energy
         [Fact]
         public void ArrayEnergy_TiltedTowardTheEquator_GivesMoreThanTiltedTowardThePole()
         {
-            EGSPanelsArray towardEquator = NewArray(10, 23.5, 180);
-            EGSPanelsArray towardPole = NewArray(10, 60, 0);
+            EGSPanelsArray towardEquator = TestApp.AddArray("P300", 10, 23.5, 180);
+            EGSPanelsArray towardPole = TestApp.AddArray("P300", 10, 60, 0);
 
             Assert.True(towardEquator.TotalCapacity > towardPole.TotalCapacity,
                 towardEquator.TotalCapacity + " <= " + towardPole.TotalCapacity);
@@ -78,7 +63,7 @@ namespace EGSolar.Tests.Energy
         {
             m_app.SetPVWattsAPIKey("");
 
-            EGSPanelsArray array = NewArray(10);
+            EGSPanelsArray array = TestApp.AddArray("P300", 10);
 
             Assert.Equal(EnergySimulationStatus.Notdone, array.ArrayEngSimStatus);
             Assert.Contains("api_key", array.ArrayEnergyInfo.Errors);
@@ -95,7 +80,7 @@ namespace EGSolar.Tests.Energy
                 Environment.SetEnvironmentVariable("PVWATTS_URL", "http://127.0.0.1:" + ((IPEndPoint)service.LocalEndpoint).Port + "/");
                 m_app.SetTrialMode(true);
 
-                EGSPanelsArray array = NewArray(10);
+                EGSPanelsArray array = TestApp.AddArray("P300", 10);
                 m_app.TheDocument.CalculateEnergyInteractive();
 
                 Assert.False(service.Pending());
@@ -111,8 +96,8 @@ namespace EGSolar.Tests.Energy
         [Fact]
         public void DocumentReports_ListEachArray_AndATotalRowThatSumsThem()
         {
-            EGSPanelsArray first = NewArray(10);
-            EGSPanelsArray second = NewArray(4, 10, 90);
+            EGSPanelsArray first = TestApp.AddArray("P300", 10);
+            EGSPanelsArray second = TestApp.AddArray("P300", 4, 10, 90);
             GarteBexDocument doc = m_app.TheDocument;
             var reports = new[]
             {
@@ -135,7 +120,7 @@ namespace EGSolar.Tests.Energy
         public void CalculateEnergyInteractive_AsksTheUser_AndCalculatesOnlyOnYes()
         {
             m_app.SetTrialMode(true);
-            EGSPanelsArray array = NewArray(10);
+            EGSPanelsArray array = TestApp.AddArray("P300", 10);
             m_app.SetTrialMode(false);
             GarteBexDocument doc = m_app.TheDocument;
 
