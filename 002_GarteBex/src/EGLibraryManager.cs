@@ -253,7 +253,7 @@ namespace GarteBex
             string fPath = EGEnvironment.LibrariesPath;
             if (Directory.Exists(fPath))
             {
-                string[] files = Directory.GetFiles(fPath, "*.CSV");
+                string[] files = Directory.GetFiles(fPath, "*.csv");
                 foreach (string fileName in files)
                 {
                     // The result is ignored; CreateLibrary has already added each valid library.

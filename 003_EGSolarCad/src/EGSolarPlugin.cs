@@ -148,8 +148,8 @@ namespace EGSolarCad
             var view = new UCLibraryManager { DataContext = App.LibManager };
             if (EGUIHelper.ShowDialogPopup(new EGDlgHost("Panel libraries", view, DlgButtonStyle.OkCancel)))
             {
-                App.LibManager.PublishPanelLibraries(view.AddedLiberiesInMemory);
                 App.LibManager.MergeDeletedLibraries(true);
+                App.LibManager.PublishPanelLibraries(view.AddedLiberiesInMemory);
             }
             else
             {
@@ -178,7 +178,10 @@ namespace EGSolarCad
         {
             var caretaker = new EGSLocationDetailsCareTaker { Memento = Doc.LocationDetails.SaveMemento() };
             var view = new UCLocationDetails { DataContext = Doc.LocationDetails };
-            view.SelectSolarNorth += (sender, e) => SelectSolarNorth();
+            view.SelectSolarNorth += (sender, e) =>
+            {
+                using (CadDoc.Editor.StartUserInteraction(System.Windows.Window.GetWindow(view))) { SelectSolarNorth(); }
+            };
             if (!EGUIHelper.ShowDialogPopup(new EGDlgHost("Location", view, DlgButtonStyle.OkCancel)))
             {
                 Doc.LocationDetails.RestoreMemento(caretaker.Memento);
@@ -231,14 +234,20 @@ namespace EGSolarCad
             var view = new UCLicenseDetails();
             if (EGUIHelper.ShowDialogPopup(new EGDlgHost("Licence", view, DlgButtonStyle.OkCancel)))
             {
-                EGLicError result = EGLicCheckerAPI.ActivateLicense(view.UserName, DateTime.UtcNow, view.LicFilePath, EGEnvironment.LicenseFilePath);
-                var ini = new EGINIHelper();
-                ini.Open();
-                ini.SaveINIKey(ini.PVWattsAPIKey, view.PVWattsAPIKey);
-                ini.Write();
-                App.SetPVWattsAPIKey(view.PVWattsAPIKey);
-                App.SetTrialMode(result != EGLicError.NoError);
-                CadDoc.Editor.WriteMessage("\n" + result.ToMessage());
+                if (!string.IsNullOrEmpty(view.LicFilePath))
+                {
+                    EGLicError result = EGLicCheckerAPI.ActivateLicense(view.UserName, DateTime.UtcNow, view.LicFilePath, EGEnvironment.LicenseFilePath);
+                    App.SetTrialMode(result != EGLicError.NoError);
+                    CadDoc.Editor.WriteMessage("\n" + result.ToMessage());
+                }
+                if (!string.IsNullOrEmpty(view.PVWattsAPIKey))
+                {
+                    var ini = new EGINIHelper();
+                    ini.Open();
+                    ini.SaveINIKey(ini.PVWattsAPIKey, view.PVWattsAPIKey);
+                    ini.Write();
+                    App.SetPVWattsAPIKey(view.PVWattsAPIKey);
+                }
             }
         }
 

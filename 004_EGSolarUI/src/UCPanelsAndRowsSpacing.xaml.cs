@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 
+using RenleTra;
 using GarteBex;
 
 namespace EGSolarUI
@@ -75,7 +76,7 @@ namespace EGSolarUI
 
         private string GetImageSource()
         {
-            return @"Resources\EGSolarSpacing.png";
+            return System.IO.Path.Combine(EGEnvironment.ResourcesPath, "EGSolarSpacing.png");
         }
 
         private void UpdateUnits()
@@ -109,7 +110,7 @@ namespace EGSolarUI
             bitmap.BeginInit();
             // UriSource must be set between BeginInit and EndInit; the image is created on
             // EndInit.
-            bitmap.UriSource = new Uri(imageName, UriKind.Relative);
+            bitmap.UriSource = new Uri(imageName, UriKind.Absolute);
             bitmap.EndInit();
             return bitmap;
         }

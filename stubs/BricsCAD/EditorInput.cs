@@ -135,6 +135,17 @@ namespace Bricscad.EditorInput
 
         public ViewTableRecord GetCurrentView() => new ViewTableRecord();
 
+        /// <summary>
+        /// The host hides the window and gives the drawing back until this is disposed; the
+        /// stand-in has no window to hide.
+        /// </summary>
+        public IDisposable StartUserInteraction(System.Windows.Window window) => new UserInteraction();
+
+        private sealed class UserInteraction : IDisposable
+        {
+            public void Dispose() { }
+        }
+
         public PromptPointResult GetPoint(string message)
         {
             string answer = ReadAnswer(message);

@@ -45,7 +45,7 @@ namespace EGSolar.Tests
             // No run reaches NREL: a closed local port answers at once.
             Environment.SetEnvironmentVariable("PVWATTS_URL", "http://127.0.0.1:9/v6.xml");
             Directory.CreateDirectory(EGEnvironment.LibrariesPath);
-            File.WriteAllText(Path.Combine(EGEnvironment.LibrariesPath, LibName + ".CSV"), LibraryCsv(Mfg));
+            File.WriteAllText(Path.Combine(EGEnvironment.LibrariesPath, LibName + ".csv"), LibraryCsv(Mfg));
             var app = GarteBexApp.Instance();
             var response = new FakeUserResponse();
             app.UserResponse = response;

@@ -11,11 +11,11 @@ namespace EGSolar.Tests.Model
         [Fact]
         public void NewDocumentTakesFirstManufacturersLibrary()
         {
-            File.WriteAllText(Path.Combine(EGEnvironment.LibrariesPath, "ZLast.CSV"), TestApp.LibraryCsv("Zulu Solar"));
+            File.WriteAllText(Path.Combine(EGEnvironment.LibrariesPath, "ZLast.csv"), TestApp.LibraryCsv("Zulu Solar"));
             TestApp.Start(true);
             var app = GarteBexApp.Instance();
             app.CreateNewDocument();
-            File.Delete(Path.Combine(EGEnvironment.LibrariesPath, "ZLast.CSV"));
+            File.Delete(Path.Combine(EGEnvironment.LibrariesPath, "ZLast.csv"));
 
             Assert.Equal(app.LibManager.ManufacturerList.First(), app.TheDocument.SelectedManufacturer);
             Assert.NotEqual("Zulu Solar", app.TheDocument.SelectedManufacturer);

@@ -91,6 +91,7 @@ namespace EGSolar.Tests.Model
             Assert.Contains("EmptyLib", response.Messages.Single());
             Assert.DoesNotContain(empty, manager.PanelLibraries);
             string published = Path.Combine(EGEnvironment.LibrariesPath, "Published.csv");
+            Assert.Contains("Published", new EGLibraryManager().PanelLibraries.Select(x => x.Name));
             var back = manager.ImportPanelLibrary(WriteTemp("PublishedCopy.csv", File.ReadAllText(published)));
             File.Delete(published);
             Assert.Equal(new object[] { "Delta", "EUR", UOMLength.mm }, new object[] { back.Manufacturer, back.Currency, back.LengthUOM });
