@@ -19,30 +19,10 @@ namespace EGSolarUI
             this.SizeToContent = SizeToContent.WidthAndHeight;
             this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 
-            Button btnOK = new Button();
-            btnOK.Content = "OK";
-            btnOK.Width = 75;
-            btnOK.Margin = new Thickness(5);
-            btnOK.Click += BtnOK_Click;
-
+            Button btnCancel;
+            this.Content = EGUIHelper.CreateDialogContent(userControl, BtnOK_Click, out btnCancel);
             // IsCancel closes the window with DialogResult false, also on Esc.
-            Button btnCancel = new Button();
-            btnCancel.Content = "Cancel";
-            btnCancel.Width = 75;
-            btnCancel.Margin = new Thickness(5);
             btnCancel.IsCancel = true;
-
-            StackPanel pnlButtons = new StackPanel();
-            pnlButtons.Orientation = Orientation.Horizontal;
-            pnlButtons.HorizontalAlignment = HorizontalAlignment.Right;
-            pnlButtons.Children.Add(btnOK);
-            pnlButtons.Children.Add(btnCancel);
-            DockPanel.SetDock(pnlButtons, Dock.Bottom);
-
-            DockPanel pnlMain = new DockPanel();
-            pnlMain.Children.Add(pnlButtons);
-            pnlMain.Children.Add(userControl);
-            this.Content = pnlMain;
         }
 
         private void BtnOK_Click(object sender, RoutedEventArgs e)
@@ -59,6 +39,36 @@ namespace EGSolarUI
         public static bool ShowDialogPopup(EGDlgHost dlgHost)
         {
             return dlgHost.ShowDialog() == true;
+        }
+
+        /// <summary>
+        /// The user control above a right-aligned row of OK and Cancel buttons. OK raises okClick;
+        /// the caller gives Cancel its behaviour.
+        /// </summary>
+        internal static DockPanel CreateDialogContent(UserControl userControl, RoutedEventHandler okClick, out Button btnCancel)
+        {
+            Button btnOK = new Button();
+            btnOK.Content = "OK";
+            btnOK.Width = 75;
+            btnOK.Margin = new Thickness(5);
+            btnOK.Click += okClick;
+
+            btnCancel = new Button();
+            btnCancel.Content = "Cancel";
+            btnCancel.Width = 75;
+            btnCancel.Margin = new Thickness(5);
+
+            StackPanel pnlButtons = new StackPanel();
+            pnlButtons.Orientation = Orientation.Horizontal;
+            pnlButtons.HorizontalAlignment = HorizontalAlignment.Right;
+            pnlButtons.Children.Add(btnOK);
+            pnlButtons.Children.Add(btnCancel);
+            DockPanel.SetDock(pnlButtons, Dock.Bottom);
+
+            DockPanel pnlMain = new DockPanel();
+            pnlMain.Children.Add(pnlButtons);
+            pnlMain.Children.Add(userControl);
+            return pnlMain;
         }
     }
 }

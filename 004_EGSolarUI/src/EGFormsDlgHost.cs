@@ -23,28 +23,9 @@ namespace EGSolarUI
             this.AutoSize = true;
             this.AutoSizeMode = AutoSizeMode.GrowAndShrink;
 
-            System.Windows.Controls.Button btnOK = new System.Windows.Controls.Button();
-            btnOK.Content = "OK";
-            btnOK.Width = 75;
-            btnOK.Margin = new Thickness(5);
-            btnOK.Click += BtnOK_Click;
-
-            System.Windows.Controls.Button btnCancel = new System.Windows.Controls.Button();
-            btnCancel.Content = "Cancel";
-            btnCancel.Width = 75;
-            btnCancel.Margin = new Thickness(5);
+            System.Windows.Controls.Button btnCancel;
+            DockPanel pnlMain = EGUIHelper.CreateDialogContent(userControl, BtnOK_Click, out btnCancel);
             btnCancel.Click += BtnCancel_Click;
-
-            StackPanel pnlButtons = new StackPanel();
-            pnlButtons.Orientation = System.Windows.Controls.Orientation.Horizontal;
-            pnlButtons.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
-            pnlButtons.Children.Add(btnOK);
-            pnlButtons.Children.Add(btnCancel);
-            DockPanel.SetDock(pnlButtons, System.Windows.Controls.Dock.Bottom);
-
-            DockPanel pnlMain = new DockPanel();
-            pnlMain.Children.Add(pnlButtons);
-            pnlMain.Children.Add(userControl);
 
             ElementHost host = new ElementHost();
             host.AutoSize = true;
