@@ -13,7 +13,6 @@ namespace EGSolar.Tests.Cad
         {
             EGSPanelsArray arr = ArrayOnRoof();
             EGSolarBcadHelper.CreateUpdateArrayModel(arr);
-            EGSolarBcadHelper.CreateUpdateArrayModel(arr);
 
             var inserted = References(ModelSpaceId).Single();
             Assert.True(ERXXDataHelper.IsValidEGEntity(inserted.ObjectId));
@@ -29,7 +28,6 @@ namespace EGSolar.Tests.Cad
         public void SelectSingleArray_NestedPickOnTheArray_ReturnsIt()
         {
             EGSPanelsArray arr = ArrayOnRoof();
-            EGSolarBcadHelper.CreateUpdateArrayModel(arr);
             Answer(References(ModelSpaceId).Single().Handle.ToString());
 
             Assert.Same(arr, EGSolarBcadHelper.SelectSingleArray());
@@ -39,7 +37,6 @@ namespace EGSolar.Tests.Cad
         public void DeleteArray_ErasesTheArrayModel()
         {
             EGSPanelsArray arr = ArrayOnRoof();
-            EGSolarBcadHelper.CreateUpdateArrayModel(arr);
             EGSolarBcadHelper.DeleteArray(arr);
 
             Assert.True(ERXBcadHelper.GetBlockByName(arr.InvariantName).IsNull);

@@ -85,14 +85,28 @@ namespace EGSolar.Tests.Cad
         }
 
         /// <summary>
-        /// A flat array laid out by the jig and added to the project.
+        /// Adds the roof region to model space and places the array on it through the plug-in,
+        /// picked by its handle with the cursor at 5,5.
+        /// </summary>
+        protected void PlaceOnRoof(EGSPanelsArray arr)
+        {
+            Region roof = RoofRegion();
+            using (Transaction tr = Doc.Database.TransactionManager.StartTransaction())
+            {
+                ((BlockTableRecord)tr.GetObject(ModelSpaceId, OpenMode.ForWrite)).AppendEntity(roof);
+                tr.Commit();
+            }
+            Answer(roof.Handle.ToString(), "5,5,0");
+            EGSolarPlugin.PlaceArray(arr);
+        }
+
+        /// <summary>
+        /// A flat array placed on the roof, in the project and as its model in the drawing.
         /// </summary>
         protected EGSPanelsArray ArrayOnRoof()
         {
             EGSPanelsArray arr = NewArray(EGPanelPlacement.flatonroof);
-            EGJDCreatePanelArray jd = RunJig(arr, out _);
-            arr.SetPanelInstances(jd.PanelInstCadData.Select(p => new EGSPanelInstance(arr.PanelSpecId, p.Location3D, p.UnitWidthDir, p.UnitHeightDir)));
-            GarteBexApp.Instance().TheDocument.AddPanelArray(arr);
+            PlaceOnRoof(arr);
             return arr;
         }
 

@@ -23,17 +23,10 @@ namespace EGSolar.Tests.Cad
             Doc.Database.Insunits = UnitsValue.Meters;
             m_plugin.Initialize();
             App.UserResponse = new FakeUserResponse();
-            Region roof = RoofRegion();
-            using (Transaction tr = Doc.Database.TransactionManager.StartTransaction())
-            {
-                ((BlockTableRecord)tr.GetObject(ModelSpaceId, OpenMode.ForWrite)).AppendEntity(roof);
-                tr.Commit();
-            }
             var arr = new EGSPanelsArray();
             arr.SetPanelSpecID(App.TheDocument.CurrentPanelLibrary.PanelSpecs.First(x => x.Width == 990 && x.Height == 1650).Id);
             arr.PlacementPref.SetPanelPlacment(EGPanelPlacement.flatonroof);
-            Answer(roof.Handle.ToString(), "5,5,0");
-            EGSolarPlugin.PlaceArray(arr);
+            PlaceOnRoof(arr);
             return arr;
         }
 
