@@ -106,7 +106,7 @@ namespace ERXBase
 
         /// <summary>
         /// OK moves forward and Cancel moves back; any other status repeats the current step.
-        /// Returns the last drag status.
+        /// Returns the last drag status, or Error when a step throws.
         /// </summary>
         public PromptStatus Run(Editor ed)
         {
@@ -127,6 +127,7 @@ namespace ERXBase
             catch (System.Exception ex)
             {
                 ed.WriteMessage(ex.ToString());
+                promptStatus = PromptStatus.Error;
             }
             return promptStatus;
         }

@@ -33,7 +33,7 @@ namespace ERXBase
             Database database = acadDoc.Database;
             using (Teigha.DatabaseServices.Transaction transaction = database.TransactionManager.StartTransaction())
             {
-                flag = !((DBDictionary)transaction.GetObject(database.NamedObjectsDictionaryId, OpenMode.ForRead)).GetAt(xRecName).IsNull;
+                flag = ((DBDictionary)transaction.GetObject(database.NamedObjectsDictionaryId, OpenMode.ForRead)).Contains(xRecName);
                 transaction.Commit();
             }
             return flag;
@@ -48,6 +48,7 @@ namespace ERXBase
             catch (Exception ex)
             {
                 EGLogger.Instance().Log.Error((object)ex.Message);
+                throw;
             }
         }
 

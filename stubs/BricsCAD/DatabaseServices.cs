@@ -270,6 +270,8 @@ namespace Teigha.DatabaseServices
             return m_entries.TryGetValue(key, out id) && !id.IsErased ? id : ObjectId.Null;
         }
 
+        public bool Contains(string key) => !GetAt(key).IsNull;
+
         public ObjectId SetAt(string key, DBObject value)
         {
             ObjectId old = GetAt(key);
