@@ -32,7 +32,6 @@ namespace RenleTra
             UserLog = LogManager.GetLogger(repo.Name, "EGUserLog");
 
             log4net.Config.BasicConfigurator.Configure(repo);
-            log4net.Config.BasicConfigurator.Configure(repo);
 
             SetLevel("EGSolar", "EGLog");
             SetLevel("EGSolar", "EGUserLog");
