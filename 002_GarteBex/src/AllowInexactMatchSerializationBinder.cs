@@ -9,6 +9,28 @@ namespace GarteBex
     {
         private static Dictionary<string, Type> typeBindings = new Dictionary<string, Type>();
 
+        /// <summary>
+        /// The assemblies whose types a project document is made of.
+        /// </summary>
+        private static readonly string[] documentAssemblies = { "GarteBex", "RenleTra", "MathNet.Spatial" };
+
+        /// <summary>
+        /// A project holds only its own types and lists and arrays of them or of plain values, so
+        /// no other type is made from a project file.
+        /// </summary>
+        private static bool IsDocumentType(Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsDocumentType(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+                return type.GetGenericTypeDefinition() == typeof(List<>) && type.GetGenericArguments().All(IsDocumentType);
+            }
+            return type.IsPrimitive || type == typeof(string) || type == typeof(decimal) || documentAssemblies.Contains(type.Assembly.GetName().Name);
+        }
+
         public override Type BindToType(string assemblyName, string typeName)
         {
             // Try getting it from the cache first.
@@ -33,7 +55,8 @@ namespace GarteBex
             {
                 // If that fails, then try to bind with just the type name and assembly name without the version information.
                 // Hence, it will try and load it even if it has a difference assembly version.
-                var asmName = assemblyName.Remove(assemblyName.IndexOf(','));
+                var comma = assemblyName.IndexOf(',');
+                var asmName = comma < 0 ? assemblyName : assemblyName.Remove(comma);
                 var tname = $"{typeName}, {asmName}";
 
                 try
@@ -51,7 +74,7 @@ namespace GarteBex
                 // type that matches the full name of the serialized type.
                 try
                 {
-                    resultType = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.ExportedTypes)
+                    resultType = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => a.ExportedTypes)
                         .Where(a => a.FullName == typeName).FirstOrDefault();
                 }
                 catch ( Exception)  
@@ -67,13 +90,18 @@ namespace GarteBex
 
                 try
                 {
-                    resultType = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.ExportedTypes)
+                    resultType = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => a.ExportedTypes)
                         .Where(a => a.Name == name).FirstOrDefault();
                 }
                 catch ( Exception)
                 {
                     resultType = null;
                 }
+            }
+
+            if (resultType == null || !IsDocumentType(resultType))
+            {
+                throw new SerializationException($"{typeName} is not a type of a project document.");
             }
 
             // Cache the result for performance.

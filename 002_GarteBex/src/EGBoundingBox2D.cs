@@ -64,8 +64,7 @@ namespace GarteBex
         }
 
         /// <summary>
-        /// Returns after the first point that is inside; the result reflects that point or, if none
-        /// is inside, the last one. An empty sequence gives true.
+        /// Returns false at the first point that is outside. An empty sequence gives true.
         /// </summary>
         public bool AreAllPointsInside(IEnumerable<Point2D> Vertices)
         {
@@ -73,14 +72,14 @@ namespace GarteBex
             foreach (Point2D pt in Vertices)
             {
                 bInside = this.IsPointInside(pt);
-                if(bInside)
+                if(!bInside)
                 {
-                    bInside = true;
+                    bInside = false;
                     break;
                 }
                 else
                 {
-                    bInside = false;
+                    bInside = true;
                 }
             }
             return bInside;
@@ -253,7 +252,7 @@ namespace GarteBex
         public bool IsSegIntersecting(IEnumerable<LineSegment2D> Edges,
             EGBoundingBox2D box)
         {
-            bool bDoesIntersect = true;
+            bool bDoesIntersect = false;
             Point2D intersectionPt = new Point2D();
             Angle epsilon = Angle.FromDegrees(0.5);
             List<LineSegment2D> segs = Edges.ToList();

@@ -1,5 +1,6 @@
 using GarteBex;
 using RenleTra;
+using System;
 using System.IO;
 using System.Text;
 
@@ -24,11 +25,11 @@ namespace EGSolarBOM
             sb.AppendLine("PartName,PartDescription,Quantity,UnitPrice,NetPrice");
             foreach (EGSBomLineItem item in bom.GetBOMLineItems())
             {
-                sb.AppendLine($"{item.PartName},{item.PartDescription},{item.Quantity},{item.UnitPrice},{item.NetPrice}");
+                sb.AppendLine(FormattableString.Invariant($"{item.PartName},{item.PartDescription},{item.Quantity},{item.UnitPrice},{item.NetPrice}"));
             }
-            sb.AppendLine($"Total,{bom.TotalPrice}");
-            sb.AppendLine($"Discount,{bom.Discount}");
-            sb.AppendLine($"SellingPrice,{bom.SellingPrice}");
+            sb.AppendLine(FormattableString.Invariant($"Total,{bom.TotalPrice}"));
+            sb.AppendLine(FormattableString.Invariant($"Discount,{bom.Discount}"));
+            sb.AppendLine(FormattableString.Invariant($"SellingPrice,{bom.SellingPrice}"));
             File.WriteAllText(path, sb.ToString());
         }
     }

@@ -3,6 +3,7 @@ namespace GarteBex
     using System;
     using System.Linq;
     using System.Collections.Generic;
+    using System.Globalization;
     /// <summary>
     /// Validates schema of panel CSVs
     /// </summary>
@@ -53,7 +54,7 @@ namespace GarteBex
             foreach (var sch in this.SchemaMap)
             {
                 // A line with no comma makes index 1 throw; ValidateCSVSchema catches this and
-                // returns the errors found so far.
+                // reports the file as incorrect.
                 string[] conts = csvData[ids].Split(',');
                 string strVal = conts[ParameterValueLocation];
                 if(conts[ParameterLocation] != sch.Key || string.IsNullOrWhiteSpace(strVal))
@@ -83,16 +84,17 @@ namespace GarteBex
                         if (contents!= null)
                         {
                             string pNam = contents[0];
-                            // Parsed with the current culture. Any bad number or short row stops
-                            // the whole table with one PanelSpecsNotInCorrectFormat.
-                            double width = Convert.ToDouble(contents[1]);    
-                            double len = Convert.ToDouble(contents[2]);
-                            double thick = Convert.ToDouble(contents[3]);
-                            double iar = Convert.ToDouble(contents[4]);
-                            double cap = Convert.ToDouble(contents[5]);
-                            double weig = Convert.ToDouble(contents[6]);
+                            // Parsed with a decimal point whatever the machine's culture. Any bad
+                            // number or short row stops the whole table with one
+                            // PanelSpecsNotInCorrectFormat.
+                            double width = Convert.ToDouble(contents[1], CultureInfo.InvariantCulture);    
+                            double len = Convert.ToDouble(contents[2], CultureInfo.InvariantCulture);
+                            double thick = Convert.ToDouble(contents[3], CultureInfo.InvariantCulture);
+                            double iar = Convert.ToDouble(contents[4], CultureInfo.InvariantCulture);
+                            double cap = Convert.ToDouble(contents[5], CultureInfo.InvariantCulture);
+                            double weig = Convert.ToDouble(contents[6], CultureInfo.InvariantCulture);
                             string pN = contents[7];
-                            double cost = Convert.ToDouble(contents[8]);
+                            double cost = Convert.ToDouble(contents[8], CultureInfo.InvariantCulture);
                             specs.Add(new EGSPanelSpec(pNam, width, 
                                 len, thick, iar, 
                                 cap, weig, pN, cost));
@@ -119,8 +121,8 @@ namespace GarteBex
                 string[] libProperties = this.ValidateAndExtractLibInfoParameters(csvData, errorInfo);
                 var pSpecs = ValidateAndExtractPanelSpecs(csvData.Skip(this.ColumnHeadersIndex),
                     errorInfo);
-                // CurrentLibraryInfo is set only when there are no errors. An enum name that fails
-                // to parse is swallowed, leaving it null while no error is returned.
+                // CurrentLibraryInfo is set only when there are no errors. A file that fails in a
+                // way not listed above, such as an unknown unit name, gives IncorrectPanelData.
                 if (!errorInfo.Any())
                 {
                     UOMLength uomL = (UOMLength)Enum.
@@ -135,6 +137,7 @@ namespace GarteBex
             }
             catch (Exception)
             {
+                errorInfo.Add(EGError.IncorrectPanelData);
             }
             return errorInfo;
         }

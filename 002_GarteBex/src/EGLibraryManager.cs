@@ -125,6 +125,7 @@ namespace GarteBex
                     i.SetIsMarkedAsDeleted(false);
                 }
             }
+            this.OnPropertyChangedNoUpdate("ManufacturerList");
         }
 
         /// <summary>
@@ -188,6 +189,7 @@ namespace GarteBex
             }
             catch (Exception)
             {
+                GarteBexApp.Instance().UserResponse.ShowErrorMessage(EGError.PanelDataCSVAlreadyInUse.ToMessage(), "EGLibrary manager");
             }
         }
 

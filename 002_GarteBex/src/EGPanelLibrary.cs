@@ -169,7 +169,8 @@ namespace GarteBex
 
         /// <summary>
         /// Five key/value header rows, then a column header row, then one row per spec. Values are
-        /// not quoted, so a comma inside a name or part number shifts the columns.
+        /// not quoted, so a comma inside a name or part number shifts the columns. Numbers are
+        /// written with a decimal point whatever the machine's culture, as the validator reads them.
         /// </summary>
         private string GetLibCSVContent()
         {
@@ -195,7 +196,7 @@ namespace GarteBex
 
             foreach (var ps in PanelSpecs)
             {
-                string pStr = $"{ps.Name},{ps.Width},{ps.Height},{ps.Thickness},{ps.AngleRangeDeg},{ps.Capacity},{ps.Weight},{ps.PartNumber},{ps.Cost}";
+                string pStr = FormattableString.Invariant($"{ps.Name},{ps.Width},{ps.Height},{ps.Thickness},{ps.AngleRangeDeg},{ps.Capacity},{ps.Weight},{ps.PartNumber},{ps.Cost}");
                 sb.AppendLine(pStr);
             }
             return sb.ToString();

@@ -213,7 +213,8 @@ namespace GarteBex
         /// </summary>
         public void CalculateAutomaticallyGeneratedBOMLineItems()
         {
-            // Appends to the automatic list without clearing it first.
+            // Rebuilt from the document each time, so lines from an earlier calculation are dropped.
+            this.AutomaticallyGeneratedParts.Clear();
             var pcs = GarteBexApp.Instance().TheDocument.GetPanelIDTotalCountDic();
             bool isManual = false;
 

@@ -502,9 +502,8 @@ namespace GarteBex
             this.TotalWeight = weight;
         }
         /// <summary>
-        /// Adds the summed annual AC output once per distinct spec group, not once per panel. With
-        /// one spec group, the result equals the yearly AC sum rounded to 2 decimals, and with no
-        /// instances it is 0.
+        /// The array's yearly AC sum rounded to 2 decimals, whatever the number of spec groups; with
+        /// no instances it is 0.
         /// </summary>
         public void UpdateTotalCapacity()
         {
@@ -516,7 +515,7 @@ namespace GarteBex
                 {
                     count = this.ArrayEnergyInfo.SolarACMonthlyData.Sum();
                 }
-                capacity += (double)count;
+                capacity = (double)count;
             }
             this.TotalCapacity = Math.Round(capacity, 2);
         }
@@ -695,7 +694,7 @@ namespace GarteBex
         }
         public void SetDefaultAzimuth()
         {
-            this.SetAzimuthDeg(0);
+            this.SetAzimuthDeg(180);
         }
         /// <summary>
         /// The status reset is required, because CalculateEnergyInfo does nothing unless the status

@@ -46,6 +46,12 @@ namespace EGSolar.Tests.Energy
             Assert.Equal(12, info.SolarACMonthlyData.Count());
             Assert.True(array.TotalCapacity > 0);
             Assert.Equal(Math.Round((double)info.SolarACMonthlyData.Sum(), 2), array.TotalCapacity);
+
+            var mixed = new EGSPanelsArray();
+            mixed.SetPanelSpecID(TestApp.Spec("P300").Id);
+            mixed.SetPanelInstances(new[] { new EGSPanelInstance(TestApp.Spec("P300").Id), new EGSPanelInstance(TestApp.Spec("P400").Id) });
+            m_app.TheDocument.AddPanelArray(mixed);
+            Assert.Equal(Math.Round((double)mixed.ArrayEnergyInfo.SolarACMonthlyData.Sum(), 2), mixed.TotalCapacity);
         }
 
         [Fact]

@@ -48,6 +48,8 @@ namespace EGSolar.Tests.Model
             Assert.Equal(2290, bom.TotalPrice, 6);
             Assert.Equal(2061, bom.SellingPrice, 6);
             Assert.False(bom.CheckIfBlankBOMLineItemExists());
+            bom.CalculateBOMInternal();
+            Assert.Equal(2290, bom.TotalPrice, 6);
 
             bom.SetIsRoundingupRequired(true);
             bom.SetRoundingUpFactor(100);

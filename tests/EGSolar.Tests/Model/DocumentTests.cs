@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using GarteBex;
 using RenleTra;
 using Xunit;
@@ -8,6 +11,13 @@ namespace EGSolar.Tests.Model
 {
     public class DocumentTests
     {
+        [Serializable]
+        class NotAProject
+        {
+            public static bool Made;
+            [OnDeserialized] void Done(StreamingContext context) => Made = true;
+        }
+
         [Fact]
         public void NewDocumentTakesFirstManufacturersLibrary()
         {
@@ -38,6 +48,8 @@ namespace EGSolar.Tests.Model
             Assert.Same(a, doc.GetObjectFromInvariantName(a.InvariantName));
             Assert.Same(TestApp.Spec("P400"), doc.GetObjectFromInvariantName(TestApp.Spec("P400").InvariantName));
             Assert.Null(doc.GetObjectFromInvariantName("Roof.001"));
+            a.SetDefaultAzimuth();
+            Assert.Equal(180, a.AzimuthDeg);
         }
 
         [Fact]
@@ -61,6 +73,16 @@ namespace EGSolar.Tests.Model
             var trialStream = new MemoryStream();
             GarteBexDocument.SerializeDoc(trialStream);
             Assert.Equal(0, trialStream.Length);
+        }
+
+        [Fact]
+        public void ReadingMakesNoTypeOutsideTheDocument()
+        {
+            var foreign = new MemoryStream();
+            new BinaryFormatter().Serialize(foreign, new NotAProject());
+            foreign.Position = 0;
+            Assert.Null(GarteBexDocument.DeserializeDoc(foreign));
+            Assert.False(NotAProject.Made);
         }
     }
 }

@@ -33,6 +33,15 @@ namespace EGSolar.Tests.Model
         }
 
         [Fact]
+        public void BoxHoldsAnOutlineOnlyWhenEveryVertexIsInside()
+        {
+            var box = new EGBoundingBox2D(new Point2D(0, 0), new Point2D(1000, 1000));
+
+            Assert.True(box.AreAllPointsInside(new[] { new Point2D(0, 0), new Point2D(500, 1000) }));
+            Assert.False(box.AreAllPointsInside(new[] { new Point2D(500, 500), new Point2D(2000, 500) }));
+        }
+
+        [Fact]
         public void StaggeredRowsStartAtTheRoofEdge()
         {
             var trapezoid = new Polygon2D(new[] { new Point2D(0, 0), new Point2D(10000, 0), new Point2D(8000, 5000), new Point2D(2000, 5000) });

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using GarteBex;
 using RenleTra;
 using Xunit;
@@ -47,6 +49,9 @@ namespace EGSolar.Tests.Model
             string bad = TestApp.LibraryCsv("").Replace("P400,1000", "P400,wide");
             Assert.Null(manager.ImportPanelLibrary(WriteTemp("Bad.csv", bad)));
             Assert.Equal(EGError.ManufacturerNameNotFound.ToMessage() + "\n" + EGError.PanelSpecsNotInCorrectFormat.ToMessage(), response.Messages.Last());
+
+            Assert.Null(manager.ImportPanelLibrary(WriteTemp("BadUnit.csv", TestApp.LibraryCsv("Eta").Replace("UOMLength,mm", "UOMLength,yard"))));
+            Assert.Equal(EGError.IncorrectPanelData.ToMessage(), response.Messages.Last());
         }
 
         [Fact]
@@ -75,8 +80,10 @@ namespace EGSolar.Tests.Model
         }
 
         [Fact]
-        public void PublishedLibraryImportsBackEqual()
+        public void PublishedLibraryImportsBackEqual_WhateverTheCulture()
         {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             var response = TestApp.Start(true);
             var manager = GarteBexApp.Instance().LibManager;
             var empty = new EGPanelLibrary("EmptyLib", false, new EGLibraryInfo("Delta", "EUR", new EGSPanelSpec[0]));
@@ -98,6 +105,7 @@ namespace EGSolar.Tests.Model
             var d = back.PanelSpecs.Single();
             Assert.Equal(new object[] { "D1", 991.0, 1651.0, 33.0, 12.0, 0.35, 19.0, "D-1", 130.5 },
                 new object[] { d.Name, d.Width, d.Height, d.Thickness, d.AngleRangeDeg, d.Capacity, d.Weight, d.PartNumber, d.Cost });
+            Thread.CurrentThread.CurrentCulture = culture;
         }
     }
 }
