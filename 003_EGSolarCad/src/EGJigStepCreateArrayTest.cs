@@ -20,7 +20,7 @@ namespace EGSolarCad
     /// </summary>
     class EGJigStepCreateArrayTest : ERXJigStepBase
     {
-        private GarteBex.EGSPanelCalculator m_Calc;
+        private List<GarteBex.EGSPanelCalculator> m_Calcs = new List<GarteBex.EGSPanelCalculator>();
         private Teigha.Geometry.Plane SupportPlane = new Teigha.Geometry.Plane();
         private List<EGSPanelInstCadData> m_lstPanelInsts = new List<EGSPanelInstCadData>();
 
@@ -85,10 +85,11 @@ namespace EGSolarCad
                             Teigha.Geometry.Matrix3d tr = Teigha.Geometry.Matrix3d.WorldToPlane(panelPl);
                             Teigha.Geometry.Point3d newPlaneInt = panelPl.GetClosestPointTo(planeIntPoint).GetPoint().TransformBy(tr);
                             Point2D newPoint = new Point2D(newPlaneInt.X, newPlaneInt.Y);
+                            // A location is kept only where every hole's calculator keeps it.
                             // Returned locations get Z = 0 because they are still plane-local.
                             // CreatePanelBoundariesWCS takes the placement plane to map them back
                             // to world coordinates.
-                            IEnumerable<Point3d> points = m_Calc.CalculatePanelLocationsLLTest(newPoint).Select(pp => new Point3d(pp.X, pp.Y, 0.0));
+                            IEnumerable<Point3d> points = m_Calcs.Select(c => c.CalculatePanelLocationsLLTest(newPoint)).Aggregate((a, b) => a.Intersect(b)).Select(pp => new Point3d(pp.X, pp.Y, 0.0));
 
                             // A new list is made on every sample so WorldDraw and Stop only ever
                             // see the outlines from the latest cursor position.
@@ -118,9 +119,9 @@ namespace EGSolarCad
         }
 
         /// <summary>
-        /// Runs once before sampling. It copies the support plane and builds m_Calc from the
-        /// boundary. Sampler reads both of these, so if this throws, the error is only printed and
-        /// later samples fail on a null m_Calc.
+        /// Runs once before sampling. It copies the support plane and builds m_Calcs from the
+        /// boundary. Sampler reads both of these, so if this throws, the error is printed and
+        /// passed on, and the jig does not start.
         /// </summary>
         public override void Start()
         {
@@ -165,6 +166,7 @@ namespace EGSolarCad
             catch (Exception e)
             {
                 ed.WriteMessage("\nJig Strat Exception" + e.ToString());
+                throw;
             }
         }
 
@@ -222,27 +224,27 @@ namespace EGSolarCad
                 // as "no holes".
                 if (hBdry.First().Count() != 0)
                 {
-                    // A new calculator is built for each hole, so only the last hole's points end
-                    // up in m_Calc.
+                    // A calculator is built for each hole; Sampler keeps the locations that all of
+                    // them keep.
                     foreach (var hole in sampledBdryWCS.Skip(1))
                     {
                         IEnumerable<Point2D> holeBdry2d = hole.Select(pt => InterMediatePlane.GetClosestPointTo(pt)).Select(
                             ps => ps.GetPoint()).Select(p => p.TransformBy(matW2P)).Select(
                             pt => new Point2D(pt.X, pt.Y)); // hole boundary 2d on IntermediatePlane
                         Polygon2D holeContour2d = new Polygon2D(holeBdry2d);
-                        m_Calc = new EGSPanelCalculator(polygonBdry2d, panelWidth, panelHt, RowSpacingAlongSolarPlane, ColumnSpacing, IsStaggered, holeBdry2d);
+                        m_Calcs.Add(new EGSPanelCalculator(polygonBdry2d, panelWidth, panelHt, RowSpacingAlongSolarPlane, ColumnSpacing, IsStaggered, holeBdry2d));
                     }
                 }
                 else
                 {
                     IEnumerable<Point2D> holes = Enumerable.Empty<Point2D>();
-                    m_Calc = new EGSPanelCalculator(polygonBdry2d, panelWidth, panelHt, RowSpacingAlongSolarPlane, ColumnSpacing, IsStaggered, holes);
+                    m_Calcs.Add(new EGSPanelCalculator(polygonBdry2d, panelWidth, panelHt, RowSpacingAlongSolarPlane, ColumnSpacing, IsStaggered, holes));
                 }
             }
             else
             {
                 IEnumerable<Point2D> holes = Enumerable.Empty<Point2D>();
-                m_Calc = new EGSPanelCalculator(polygonBdry2d, panelWidth, panelHt, RowSpacingAlongSolarPlane, ColumnSpacing, IsStaggered, holes);
+                m_Calcs.Add(new EGSPanelCalculator(polygonBdry2d, panelWidth, panelHt, RowSpacingAlongSolarPlane, ColumnSpacing, IsStaggered, holes));
             }
         }
 

@@ -58,8 +58,13 @@ namespace EGSolarCad
                         {
                             Teigha.DatabaseServices.Solid3d s3d = tr.GetObject(objId, OpenMode.ForWrite) as Teigha.DatabaseServices.Solid3d;
                             var full = so.GetSubentities();
+                            // Without Control the whole solid is picked and no face comes with it.
+                            if (full == null || full.Length == 0)
+                            {
+                                Ed.WriteMessage("\nNo face selected, please try again with Control held...");
+                            }
                             // Check the selected entity type
-                            if (type != full[0].FullSubentityPath.SubentId.Type)
+                            else if (type != full[0].FullSubentityPath.SubentId.Type)
                             {
                                 Ed.WriteMessage("\nInvalid Subentity Type: " + (full[0].FullSubentityPath.SubentId.Type).ToString() + ", please try again...");
                             }

@@ -38,6 +38,11 @@ namespace EGSolarCad
                 if(memStream.Length > 0)
                 {
                     var EGDoc = GarteBexDocument.DeserializeDoc(memStream);
+                    // Data that is not a readable project leaves the app's document as it is.
+                    if (EGDoc == null)
+                    {
+                        throw new System.Runtime.Serialization.SerializationException("The stored data is not a readable project.");
+                    }
                     // initialize EGSolarApp
                     GarteBexApp.Instance().InitializeDocument(EGDoc);
                 }
@@ -46,6 +51,7 @@ namespace EGSolarCad
             catch(System.Exception e)
             {
                 EGLogger.Instance().Log.Info("EGSolarBCadDocReader Read Exception:" + e.ToString());
+                EGLogger.Instance().UserLog.Error("The project saved in the drawing could not be read: " + e.Message);
             }
         }
     }
@@ -86,6 +92,7 @@ namespace EGSolarCad
                 catch (System.Exception e)
                 {
                     EGLogger.Instance().Log.Info("EGSolarBCadDocWriter Write Exception:" + e.ToString());
+                    EGLogger.Instance().UserLog.Error("The project could not be saved in the drawing: " + e.Message);
                 }
             }
         }

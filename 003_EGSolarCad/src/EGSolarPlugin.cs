@@ -87,7 +87,13 @@ namespace EGSolarCad
                 Entity face = tr.GetObject(psr.Value[0].ObjectId, OpenMode.ForRead) as Entity;
                 if (face is Solid3d)
                 {
-                    face = face.GetSubentity(psr.Value[0].GetSubentities()[0].FullSubentityPath);
+                    SelectedSubObject[] faces = psr.Value[0].GetSubentities();
+                    if (faces == null || faces.Length == 0)
+                    {
+                        ed.WriteMessage("\nNo face selected, please try again with Control held...");
+                        return;
+                    }
+                    face = face.GetSubentity(faces[0].FullSubentityPath);
                 }
                 using (Brep brep = new Brep(face))
                 {

@@ -69,13 +69,14 @@ namespace EGSolar.Tests.Cad
         }
 
         /// <summary>
-        /// Picks the roof region's face and runs the array jig with one cursor answer, 5,5,0.
+        /// Picks the roof region's face, with the given hole loops after its outline, and runs the
+        /// array jig with one cursor answer, 5,5,0.
         /// </summary>
-        protected EGJDCreatePanelArray RunJig(EGSPanelsArray arr, out PromptStatus status)
+        protected EGJDCreatePanelArray RunJig(EGSPanelsArray arr, out PromptStatus status, params Point3d[][] holes)
         {
             EGJDCreatePanelArray jd;
             using (Brep brep = new Brep(RoofRegion()))
-                jd = new EGJDCreatePanelArray(arr, EGSolarGeometryHelper.GetSampledBoundaryTest((ExternalBoundedSurface)brep.Faces.First().Surface));
+                jd = new EGJDCreatePanelArray(arr, EGSolarGeometryHelper.GetSampledBoundaryTest((ExternalBoundedSurface)brep.Faces.First().Surface).Concat(holes).ToList());
             ERXDrawJig jig = new ERXDrawJig();
             jig.AddStep(new EGJigStepCreateArrayTest(jd));
             jig.Initialize();

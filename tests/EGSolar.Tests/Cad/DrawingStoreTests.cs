@@ -36,6 +36,17 @@ namespace EGSolar.Tests.Cad
         }
 
         [Fact]
+        public void DocReader_OnStoredDataThatIsNoProject_KeepsTheDocumentAndTellsTheUser()
+        {
+            GarteBexDocument before = GarteBexApp.Instance().TheDocument;
+            new ERXXrecordIO(Doc, "EGProductData").WriteXrecord(new MemoryStream(new byte[] { 1, 2, 3 }));
+            new EGSolarBCadDocReader(Doc).Read();
+
+            Assert.Same(before, GarteBexApp.Instance().TheDocument);
+            Assert.Contains("The project saved in the drawing could not be read", Output);
+        }
+
+        [Fact]
         public void DocWriterInTrialMode_LeavesTheStoredProjectAsItWas()
         {
             GarteBexApp app = GarteBexApp.Instance();

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Bricscad.EditorInput;
 using GarteBex;
+using Teigha.Geometry;
 using Xunit;
 
 namespace EGSolar.Tests.Cad
@@ -18,6 +19,17 @@ namespace EGSolar.Tests.Cad
             Assert.Equal(30, panels.Count);
             Assert.All(panels.SelectMany(p => p.GetPanelBoundary()), c => Assert.True(c.X >= 0 && c.X <= 10000 && c.Y >= 0 && c.Y <= 5000 && Math.Abs(c.Z) < 1e-6));
             Assert.Equal(30, panels.Select(p => p.Location3D).Distinct().Count());
+        }
+
+        [Fact]
+        public void TwoHoles_EachDropsThePanelsItTouches()
+        {
+            Point3d[] Hole(double x) => new[] { new Point3d(x, 2000, 0), new Point3d(x + 1000, 2000, 0), new Point3d(x + 1000, 3000, 0), new Point3d(x, 3000, 0) };
+            var panels = RunJig(NewArray(EGPanelPlacement.flatonroof), out _, Hole(2000), Hole(6000)).PanelInstCadData;
+
+            Assert.Equal(26, panels.Count);
+            Assert.DoesNotContain(panels, p => p.Location3D.Y < 3000 && p.Location3D.Y + 1650 > 2000
+                && (p.Location3D.X < 3000 && p.Location3D.X + 990 > 2000 || p.Location3D.X < 7000 && p.Location3D.X + 990 > 6000));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Linq;
 using EGSolarCad;
+using ERXBase;
 using GarteBex;
 using Teigha.DatabaseServices;
 using Xunit;
@@ -55,6 +56,19 @@ namespace EGSolar.Tests.Cad
 
             Assert.Empty(App.TheDocument.AllArrays);
             Assert.Empty(References(ModelSpaceId));
+        }
+
+        [Fact]
+        public void CreateArrayOnASolidPickedWholeAsksForAFace()
+        {
+            Solid3d box = new Solid3d();
+            ERXBcadHelper.CreateSolidBlock(1000, 1000, 1000, box);
+            ERXBcadHelper.AppendSolidEntity(box, ModelSpaceId);
+            Answer(box.Handle.ToString());
+            EGSolarPlugin.PlaceArray(NewArray(EGPanelPlacement.flatonroof));
+
+            Assert.Empty(App.TheDocument.AllArrays);
+            Assert.Contains("No face selected", Output);
         }
 
         [Fact]

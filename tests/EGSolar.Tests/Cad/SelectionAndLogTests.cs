@@ -24,11 +24,11 @@ namespace EGSolar.Tests.Cad
                 tr.Commit();
             }
             ObjectId other = ERXBcadHelper.InsertBlockInModelSpace(ERXBcadHelper.CreateEmptyBlock("Other"), Matrix3d.Displacement(new Vector3d(0, 0, 0)));
-            Answer(roof.Handle.ToString(), box.Handle + ":6", box.Handle + ":1", other.Handle.ToString());
-            for (int i = 0; i < 4; i++)
+            Answer(roof.Handle.ToString(), box.Handle + ":6", box.Handle + ":1", box.Handle.ToString(), other.Handle.ToString());
+            for (int i = 0; i < 5; i++)
                 new EGSelectionHelper().SelectSubEntity();
 
-            Assert.Matches(new Regex("you selected a region.*selected face is valid.*selected face is invalid.*You should select a face of a solid", RegexOptions.Singleline), Output);
+            Assert.Matches(new Regex("you selected a region.*selected face is valid.*selected face is invalid.*No face selected.*You should select a face of a solid", RegexOptions.Singleline), Output);
         }
 
         [Fact]
