@@ -62,10 +62,10 @@ namespace EGSolarUI
                 UCPanelLib = new UCPanelLibrary();
                 UCPanelLib.DataContext = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary;
 
-                EGUIHelper.ShowDialogPopup(new EGDlgHost("All Panel Specifications", UCPanelLib, DlgButtonStyle.OkCancel));
+                bool isOK = EGUIHelper.ShowDialogPopup(new EGDlgHost("All Panel Specifications", UCPanelLib, DlgButtonStyle.OkCancel));
                 EGID theID = UCPanelLib.SelectedPanelSpecID;
-                // A null ID is taken as no selection, leaving the array and its label unchanged.
-                if (theID != null && CurrentPanelsArray != null)
+                // Cancel, or a null ID taken as no selection, leaves the array and its label unchanged.
+                if (isOK && theID != null && CurrentPanelsArray != null)
                 {
                     CurrentPanelsArray.SetPanelSpecID(theID);
                     EGSPanelSpec currPanelSpec = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(theID);

@@ -197,13 +197,14 @@ namespace EGSolarUI
 
 
                 // The suffix has no leading space. For example, a length unit shown as "mm" turns
-                // "Width" into "Width(mm)".
-                this.lblwidth.Content += string.Format("({0})", LengthUOM);
-                this.lblheight.Content += string.Format("({0})", LengthUOM);
-                this.lblthickness.Content += string.Format("({0})", LengthUOM);
-                this.lblcost.Content += string.Format("({0})", currency);
-                this.lblCapacity.Content += string.Format("({0})", capacityUOM);
-                this.lblWeight.Content += string.Format("({0})", weightUOM);
+                // "Width" into "Width(mm)". The text is set, not appended, so a second load does
+                // not add the unit again.
+                this.lblwidth.Content = "Width" + string.Format("({0})", LengthUOM);
+                this.lblheight.Content = "Height" + string.Format("({0})", LengthUOM);
+                this.lblthickness.Content = "Thickness" + string.Format("({0})", LengthUOM);
+                this.lblcost.Content = "Cost" + string.Format("({0})", currency);
+                this.lblCapacity.Content = "Capacity" + string.Format("({0})", capacityUOM);
+                this.lblWeight.Content = "Weight" + string.Format("({0})", weightUOM);
             }
             // Forces a layout pass right away, so the longer labels are measured before the next
             // render.

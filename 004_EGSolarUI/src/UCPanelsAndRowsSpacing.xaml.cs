@@ -86,9 +86,9 @@ namespace EGSolarUI
             string UOM = string.Format(" ({0})", GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.LengthUOM.ToString());
 
 
-            // Appends, so the label keeps its text with " (unit)" added.
-            this.lblRowMargin.Content += UOM;
-            this.lblColumnMargin.Content += UOM;
+            // Sets the label's text with " (unit)" added, so a second load does not add it again.
+            this.lblRowMargin.Content = "Row spacing" + UOM;
+            this.lblColumnMargin.Content = "Column spacing" + UOM;
 
         }
 
