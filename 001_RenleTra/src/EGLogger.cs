@@ -33,8 +33,8 @@ namespace RenleTra
 
             log4net.Config.BasicConfigurator.Configure(repo);
 
-            SetLevel("EGSolar", "EGLog");
-            SetLevel("EGSolar", "EGUserLog");
+            SetLevel("EGSolar", "EGLog", "DEBUG");
+            SetLevel("EGSolar", "EGUserLog", "DEBUG");
 
             this.AddAppender(CreateFileAppender());
         }
@@ -69,10 +69,10 @@ namespace RenleTra
             }
         }
 
-        static void SetLevel(String repoName, String loggerName)
+        static void SetLevel(String repoName, String loggerName, String levelName)
         {
             Logger logger = (Logger)log4net.LogManager.GetLogger(repoName, loggerName).Logger;
-            logger.Level = logger.Hierarchy.LevelMap[loggerName];
+            logger.Level = logger.Hierarchy.LevelMap[levelName];
         }
 
         public void RemoveAppender(log4net.Appender.IAppender appender)
