@@ -82,13 +82,13 @@ namespace ERXBase
     /// The solid must not already belong to the database; it becomes owned by the given block table
     /// record.
     /// </summary>
-    public static void AppendSolidEntity(Solid3d hcube, ObjectId ObjectID)
+    public static void AppendSolidEntity(Solid3d hcube, ObjectId blockId)
     {
       using (Teigha.DatabaseServices.Transaction transaction = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
       {
-        BlockTableRecord blockTableRecord = transaction.GetObject(ObjectID, OpenMode.ForWrite) as BlockTableRecord;
-        blockTableRecord.AppendEntity((Entity) hcube);
-        transaction.AddNewlyCreatedDBObject((DBObject) hcube, true);
+        BlockTableRecord blockTableRecord = transaction.GetObject(blockId, OpenMode.ForWrite) as BlockTableRecord;
+        blockTableRecord.AppendEntity(hcube);
+        transaction.AddNewlyCreatedDBObject(hcube, true);
         transaction.Commit();
       }
     }
@@ -106,8 +106,8 @@ namespace ERXBase
           entity.TransformBy(locmat);
           entity.SetLayerId(LayerID, false);
           BlockTableRecord blockTableRecord = transaction.GetObject(parentID, OpenMode.ForWrite) as BlockTableRecord;
-          blockTableRecord.AppendEntity((Entity) entity);
-          transaction.AddNewlyCreatedDBObject((DBObject) entity, true);
+          blockTableRecord.AppendEntity(entity);
+          transaction.AddNewlyCreatedDBObject(entity, true);
         }
         transaction.Commit();
       }
@@ -135,7 +135,6 @@ namespace ERXBase
     {
       Document mdiActiveDocument = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
       Database database = mdiActiveDocument.Database;
-      Editor editor = mdiActiveDocument.Editor;
       ObjectId id = ObjectId.Null;
       if (objId != ObjectId.Null)
       {
@@ -146,8 +145,8 @@ namespace ERXBase
           {
             BlockTableRecord blockTableRecord = transaction.GetObject(blockTable[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
             entity.TransformBy(mat);
-            blockTableRecord.AppendEntity((Entity) entity);
-            transaction.AddNewlyCreatedDBObject((DBObject) entity, true);
+            blockTableRecord.AppendEntity(entity);
+            transaction.AddNewlyCreatedDBObject(entity, true);
             // The id is read before the using block disposes the managed wrapper.
             id = entity.ObjectId;
           }
@@ -155,7 +154,7 @@ namespace ERXBase
         }
       }
       else
-        EGLogger.Instance().Log.Error((object) "Block not found");
+        EGLogger.Instance().Log.Error("Block not found");
       if (ObjectId.Null != id)
       {
         ERXXDataHelper.SetXData(id, ERXXDataHelper.EGAppName, ERXXDataHelper.EGAppName);
@@ -175,15 +174,15 @@ namespace ERXBase
       using (Teigha.DatabaseServices.Transaction transaction = database.TransactionManager.StartTransaction())
       {
         Entity entity = transaction.GetObject(objId, OpenMode.ForRead) as Entity;
-        if ((Entity) null != entity)
+        if (null != entity)
         {
           if (ERXXDataHelper.IsValidEGEntity(objId))
             str = ERXXDataHelper.GetXData(objId, ERXXDataHelper.EGInvariantName);
           else
-            EGLogger.Instance().Log.Info((object) "Selected entity is not valid Solar entity");
+            EGLogger.Instance().Log.Info("Selected entity is not valid Solar entity");
         }
         else
-          EGLogger.Instance().Log.Info((object) "Selected entity is not block reference");
+          EGLogger.Instance().Log.Info("Selected entity is not block reference");
         transaction.Commit();
       }
       return str;

@@ -20,17 +20,16 @@ namespace ERXBase
             // "%m" keeps only the message text, with no level or timestamp.
             patternLayout.ConversionPattern = "%m";
             patternLayout.ActivateOptions();
-            this.Layout = (ILayout)patternLayout;
+            this.Layout = patternLayout;
             this.Threshold = Level.Info;
             this.ActivateOptions();
         }
 
-        protected override void Append(LoggingEvent LoggingEvent)
+        protected override void Append(LoggingEvent loggingEvent)
         {
-            using (StringWriter stringWriter1 = new StringWriter((IFormatProvider)CultureInfo.InvariantCulture))
+            using (StringWriter stringWriter = new StringWriter(CultureInfo.InvariantCulture))
             {
-                StringWriter stringWriter = stringWriter1;
-                this.Layout.Format((TextWriter)stringWriter, LoggingEvent);
+                this.Layout.Format(stringWriter, loggingEvent);
                 // The leading newline starts each message on its own command-line row.
                 string str = Environment.NewLine + stringWriter.ToString();
                 Bricscad.ApplicationServices.DocumentCollection documentManager = Bricscad.ApplicationServices.Application.DocumentManager;

@@ -61,9 +61,7 @@ namespace ERXBase
         /// </summary>
         public bool IncrementStep()
         {
-            int num1 = this.m_LstSteps.IndexOf(this.CurrentStep);
-            int num2 = num1 + 1;
-            return this.SetCurrentStepActual(num2);
+            return this.SetCurrentStepActual(this.m_LstSteps.IndexOf(this.CurrentStep) + 1);
         }
 
         /// <summary>
@@ -72,9 +70,7 @@ namespace ERXBase
         /// </summary>
         public bool DecrementStep()
         {
-            int index1 = this.m_LstSteps.IndexOf(this.CurrentStep);
-            int index2 = index1 - 1;
-            return this.SetCurrentStepActual(index2);
+            return this.SetCurrentStepActual(this.m_LstSteps.IndexOf(this.CurrentStep) - 1);
         }
 
         /// <summary>
@@ -91,7 +87,7 @@ namespace ERXBase
                 this.CurrentStep.Start();
                 return flag;
             }
-            this.CurrentStep = (ERXJigStepBase)null;
+            this.CurrentStep = null;
             return flag;
         }
 
@@ -115,7 +111,7 @@ namespace ERXBase
             {
                 do
                 {
-                    PromptResult promptResult = ed.Drag((Jig)this);
+                    PromptResult promptResult = ed.Drag(this);
                     if (promptResult.Status == PromptStatus.OK)
                         this.IncrementStep();
                     else if (promptResult.Status == PromptStatus.Cancel)
