@@ -34,7 +34,6 @@ namespace ERXBase
     {
       string str = "";
       Document mdiActiveDocument = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
-      Editor editor = mdiActiveDocument.Editor;
       using (Teigha.DatabaseServices.Transaction transaction = mdiActiveDocument.TransactionManager.StartTransaction())
       {
         DBObject dbObject = transaction.GetObject(objid, OpenMode.ForRead);
@@ -54,7 +53,6 @@ namespace ERXBase
     public static void SetXData(ObjectId objid, string XDataName, string strValue)
     {
       Document mdiActiveDocument = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
-      Editor editor = mdiActiveDocument.Editor;
       using (Teigha.DatabaseServices.Transaction transaction = mdiActiveDocument.TransactionManager.StartTransaction())
       {
         ERXXDataHelper.SetXData(transaction.GetObject(objid, OpenMode.ForWrite), XDataName, strValue);
@@ -81,14 +79,13 @@ namespace ERXBase
     public static void SetXData(DBObject obj, string XDataName, string strValue)
     {
       ERXXDataHelper.AddRegAppTableRecord(XDataName);
-      ResultBuffer resultBuffer = new ResultBuffer(new TypedValue(1001, (object) XDataName), new TypedValue(1000, (object) strValue));
+      ResultBuffer resultBuffer = new ResultBuffer(new TypedValue(1001, XDataName), new TypedValue(1000, strValue));
       obj.XData = resultBuffer;
     }
 
     private static void AddRegAppTableRecord(string regAppName)
     {
       Document mdiActiveDocument = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
-      Editor editor = mdiActiveDocument.Editor;
       Database database = mdiActiveDocument.Database;
       using (Teigha.DatabaseServices.Transaction transaction = mdiActiveDocument.TransactionManager.StartTransaction())
       {
@@ -96,10 +93,10 @@ namespace ERXBase
         if (!regAppTable.Has(regAppName))
         {
           regAppTable.UpgradeOpen();
-          RegAppTableRecord newlyCreatedDBObject = new RegAppTableRecord();
-          newlyCreatedDBObject.Name = regAppName;
-          regAppTable.Add((SymbolTableRecord) newlyCreatedDBObject);
-          transaction.AddNewlyCreatedDBObject((DBObject) newlyCreatedDBObject, true);
+          RegAppTableRecord regAppTableRecord = new RegAppTableRecord();
+          regAppTableRecord.Name = regAppName;
+          regAppTable.Add(regAppTableRecord);
+          transaction.AddNewlyCreatedDBObject(regAppTableRecord, true);
         }
         transaction.Commit();
       }

@@ -47,7 +47,7 @@ namespace ERXBase
             }
             catch (Exception ex)
             {
-                EGLogger.Instance().Log.Error((object)ex.Message);
+                EGLogger.Instance().Log.Error(ex.Message);
                 throw;
             }
         }
@@ -64,7 +64,7 @@ namespace ERXBase
             }
             catch (Exception ex)
             {
-                EGLogger.Instance().Log.Error((object)ex.Message);
+                EGLogger.Instance().Log.Error(ex.Message);
             }
             return ms;
         }
@@ -73,12 +73,12 @@ namespace ERXBase
         {
             using (Teigha.DatabaseServices.Transaction transaction = db.TransactionManager.StartTransaction())
             {
-                DBDictionary objectId = (DBDictionary)transaction.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForWrite);
-                Xrecord newlyCreatedDBObject = new Xrecord();
-                newlyCreatedDBObject.Data = ERXXrecordIO.StreamToResBuf(ms);
+                DBDictionary namedObjects = (DBDictionary)transaction.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForWrite);
+                Xrecord xrecord = new Xrecord();
+                xrecord.Data = ERXXrecordIO.StreamToResBuf(ms);
                 // SetAt replaces any entry already stored under this name.
-                objectId.SetAt(this.m_strXrecordName, (DBObject)newlyCreatedDBObject);
-                transaction.AddNewlyCreatedDBObject((DBObject)newlyCreatedDBObject, true);
+                namedObjects.SetAt(this.m_strXrecordName, xrecord);
+                transaction.AddNewlyCreatedDBObject(xrecord, true);
                 transaction.Commit();
             }
         }
@@ -88,19 +88,19 @@ namespace ERXBase
             MemoryStream ms = new MemoryStream();
             using (Teigha.DatabaseServices.Transaction transaction = db.TransactionManager.StartTransaction())
             {
-                ObjectId at = ((DBDictionary)transaction.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead)).GetAt(this.m_strXrecordName);
-                if (!at.IsNull)
+                ObjectId xrecordId = ((DBDictionary)transaction.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead)).GetAt(this.m_strXrecordName);
+                if (!xrecordId.IsNull)
                 {
                     // The cast throws if the entry is another kind of object, so the null branch
                     // cannot be reached by a type mismatch.
-                    Xrecord xrecord = (Xrecord)transaction.GetObject(at, OpenMode.ForRead);
+                    Xrecord xrecord = (Xrecord)transaction.GetObject(xrecordId, OpenMode.ForRead);
                     if (null != xrecord)
                         ms = ERXXrecordIO.ResBufToStream(xrecord.Data);
                     else
-                        EGLogger.Instance().Log.Error((object)string.Format("{0} {1} {2}", (object)"XRecord:", (object)this.m_strXrecordName, (object)"Not Found"));
+                        EGLogger.Instance().Log.Error(string.Format("{0} {1} {2}", "XRecord:", this.m_strXrecordName, "Not Found"));
                 }
                 else
-                    EGLogger.Instance().Log.Error((object)string.Format("{0} {1} {2}", (object)"XRecordObjectID:", (object)this.m_strXrecordName, (object)"Not Found"));
+                    EGLogger.Instance().Log.Error(string.Format("{0} {1} {2}", "XRecordObjectID:", this.m_strXrecordName, "Not Found"));
                 transaction.Commit();
             }
             return ms;
@@ -114,12 +114,12 @@ namespace ERXBase
         public static ResultBuffer StreamToResBuf(MemoryStream ms)
         {
             ResultBuffer resultBuffer = new ResultBuffer(new TypedValue(1001));
-            for (int index = 0; (long)index < ms.Length; index += kMaxChunkSize)
+            for (int index = 0; index < ms.Length; index += kMaxChunkSize)
             {
-                int length = (int)Math.Min(ms.Length - (long)index, 127L);
+                int length = (int)Math.Min(ms.Length - index, kMaxChunkSize);
                 byte[] buffer = new byte[length];
-                int num = ms.Read(buffer, 0, length);
-                resultBuffer.Add(new TypedValue(1004, (object)buffer));
+                ms.Read(buffer, 0, length);
+                resultBuffer.Add(new TypedValue(1004, buffer));
             }
             return resultBuffer;
         }
