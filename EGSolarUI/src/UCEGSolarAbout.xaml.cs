@@ -27,7 +27,6 @@ namespace EGSolarUI
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             Assembly assembly = Assembly.GetExecutingAssembly();
-            string filePath = assembly.Location;
             Version asmVersion = assembly.GetName().Version;
 
             lblVersionInfo.Content = asmVersion.ToString();

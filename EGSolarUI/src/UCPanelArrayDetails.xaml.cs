@@ -107,8 +107,6 @@ namespace EGSolarUI
         }
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            var context = this.DataContext;
-
         }
 
         private void SetSolarParametersEnabled(bool bEnable)

@@ -24,8 +24,7 @@ namespace EGSolarUI
         {
             get
             {
-                EGSPanelSpec panelSpec = this.DataContext as EGSPanelSpec;
-                return panelSpec;
+                return this.DataContext as EGSPanelSpec;
             }
         }
 
