@@ -17,7 +17,7 @@ namespace EGSolarUI
         }
 
         #region private members
-        private EGFormsDlgHost UCSolarRadiation;
+        private EGFormsDlgHost EnergyAnalysisDlg;
         private EGSPanelsArray CurrentPanelsArray
         {
             get { return this.DataContext as EGSPanelsArray; }
@@ -32,19 +32,19 @@ namespace EGSolarUI
             // Otherwise the click does nothing.
             if (null != CurrentPanelsArray && CurrentPanelsArray.PanelSpecId != null && null != CurrentPanelsArray.ArrayEnergyInfo)
             {
-                UCEGEnergyAnalysis uCEGEnergyAnalysis = new UCEGEnergyAnalysis();
+                UCEGEnergyAnalysis ucEGEnergyAnalysis = new UCEGEnergyAnalysis();
 
-                uCEGEnergyAnalysis.DataContext = CurrentPanelsArray;
+                ucEGEnergyAnalysis.DataContext = CurrentPanelsArray;
 
-                UCSolarRadiation = new EGFormsDlgHost("Solar energy analysis", uCEGEnergyAnalysis);
+                EnergyAnalysisDlg = new EGFormsDlgHost("Solar energy analysis", ucEGEnergyAnalysis);
                 // ShowDialog blocks until the dialog closes, so the warning refresh below sees the
                 // array after the analysis.
-                UCSolarRadiation.ShowDialog();
+                EnergyAnalysisDlg.ShowDialog();
 
                 UpdateWarningImageVisibility();
 
                 // The host is released after each dialog, and a new one is created per click.
-                UCSolarRadiation = null;
+                EnergyAnalysisDlg = null;
             }
         }
         #endregion

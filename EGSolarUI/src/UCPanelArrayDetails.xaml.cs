@@ -22,7 +22,7 @@ namespace EGSolarUI
         /// </summary>
         public EGSPanelSpacing.EGSPanelSpacingCareTaker PanelSpacingCaretaker;
         private bool OnlyInfo = false;
-        EGFormsDlgHost UCPSpacing;
+        EGFormsDlgHost SpacingDlg;
         private EGSPanelsArray CurrentPanelsArray
         {
             get
@@ -90,9 +90,9 @@ namespace EGSolarUI
         {
             // OK keeps the edited spacing and closes the host while it is still showing.
             CurrentPanelsArray.PanelSpacing.SaveMemento();
-            if (UCPSpacing != null)
+            if (SpacingDlg != null)
             {
-                UCPSpacing.Close();
+                SpacingDlg.Close();
             }
         }
 
@@ -129,20 +129,20 @@ namespace EGSolarUI
         {
             if (CurrentPanelsArray != null && CurrentPanelsArray.PanelSpacing != null)
             {
-                UCPanelsAndRowsSpacing UCPanelsAndRowsSpacing = new UCPanelsAndRowsSpacing();
-                UCPanelsAndRowsSpacing.DataContext = CurrentPanelsArray.PanelSpacing;
-                UCPanelsAndRowsSpacing.IsSpacingEditable = !OnlyInfo;
-                UCPSpacing = new EGFormsDlgHost("Panels and rows spacing", UCPanelsAndRowsSpacing);
-                UCPSpacing.OKClicked += Dlg_OKClickedSpacing;
-                UCPSpacing.CancelClicked += Dlg_CancelClickedSpacing;
+                UCPanelsAndRowsSpacing ucPanelsAndRowsSpacing = new UCPanelsAndRowsSpacing();
+                ucPanelsAndRowsSpacing.DataContext = CurrentPanelsArray.PanelSpacing;
+                ucPanelsAndRowsSpacing.IsSpacingEditable = !OnlyInfo;
+                SpacingDlg = new EGFormsDlgHost("Panels and rows spacing", ucPanelsAndRowsSpacing);
+                SpacingDlg.OKClicked += Dlg_OKClickedSpacing;
+                SpacingDlg.CancelClicked += Dlg_CancelClickedSpacing;
                 PanelSpacingCaretaker = new EGSPanelSpacing.EGSPanelSpacingCareTaker();
                 // The snapshot must be taken before ShowDialog, because the dialog edits
                 // PanelSpacing directly through its DataContext.
                 PanelSpacingCaretaker.Memento = CurrentPanelsArray.PanelSpacing.SaveMemento();
-                UCPSpacing.ShowDialog();
+                SpacingDlg.ShowDialog();
                 // ShowDialog blocks until the host closes. Clearing the field afterwards limits
                 // the OK handler to a host that is still open.
-                UCPSpacing = null;
+                SpacingDlg = null;
             }
         }
 
