@@ -111,8 +111,8 @@ namespace EGSolarUI
 
         private void SetSolarParametersEnabled(bool bEnable)
         {
-            xarraypref.IsEnabled = bEnable;
-            ucArrayPlacementAngles.IsEnabled = bEnable;
+            gbArrayPref.IsEnabled = bEnable;
+            gbArrayPlacementAngles.IsEnabled = bEnable;
         }
 
         private void UpdateArrayDetails()
