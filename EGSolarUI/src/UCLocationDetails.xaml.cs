@@ -72,12 +72,12 @@ namespace EGSolarUI
             TextBox theCtrl = sender as TextBox;
             if (!String.IsNullOrEmpty(theCtrl.Text))
             {
-                double num = 0;
+                double latitude = 0;
                 // Parsing uses the current culture. Unparsable text leaves the stored latitude
                 // unchanged, but the refresh below still runs.
-                if (Double.TryParse(theCtrl.Text, out num))
+                if (Double.TryParse(theCtrl.Text, out latitude))
                 {
-                    CurrLocationDetails.SetLattitude(num);
+                    CurrLocationDetails.SetLattitude(latitude);
                 }
 
                 UpdateLocationData();
@@ -142,10 +142,10 @@ namespace EGSolarUI
         {
             if (!String.IsNullOrEmpty(txtLongiDeg.Text))
             {
-                double num = 0;
-                if (Double.TryParse(txtLongiDeg.Text, out num))
+                double longitude = 0;
+                if (Double.TryParse(txtLongiDeg.Text, out longitude))
                 {
-                    CurrLocationDetails.SetLongitude(num);
+                    CurrLocationDetails.SetLongitude(longitude);
 
                 }
 

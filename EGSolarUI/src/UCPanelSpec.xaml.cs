@@ -190,7 +190,7 @@ namespace EGSolarUI
             if(this.ParentPanelLibrary != null)
             {
                 string currency = this.ParentPanelLibrary.Currency;
-                string LengthUOM = this.ParentPanelLibrary.LengthUOM.ToString();
+                string lengthUOM = this.ParentPanelLibrary.LengthUOM.ToString();
                 string weightUOM = this.ParentPanelLibrary.WeightUOM.ToString();
                 string capacityUOM = this.ParentPanelLibrary.CapacityUOM.ToString();
 
@@ -198,9 +198,9 @@ namespace EGSolarUI
                 // The suffix has no leading space. For example, a length unit shown as "mm" turns
                 // "Width" into "Width(mm)". The text is set, not appended, so a second load does
                 // not add the unit again.
-                this.lblwidth.Content = "Width" + string.Format("({0})", LengthUOM);
-                this.lblheight.Content = "Height" + string.Format("({0})", LengthUOM);
-                this.lblthickness.Content = "Thickness" + string.Format("({0})", LengthUOM);
+                this.lblwidth.Content = "Width" + string.Format("({0})", lengthUOM);
+                this.lblheight.Content = "Height" + string.Format("({0})", lengthUOM);
+                this.lblthickness.Content = "Thickness" + string.Format("({0})", lengthUOM);
                 this.lblcost.Content = "Cost" + string.Format("({0})", currency);
                 this.lblCapacity.Content = "Capacity" + string.Format("({0})", capacityUOM);
                 this.lblWeight.Content = "Weight" + string.Format("({0})", weightUOM);
