@@ -19,7 +19,7 @@ namespace EGSolarUI
         }
 
         /// <summary>
-        /// Null when DataContext is not an GarteBexDocument.
+        /// Null when DataContext is not a GarteBexDocument.
         /// </summary>
         public GarteBexDocument CurrentDocument
         {
