@@ -132,7 +132,6 @@ namespace EGSolarCad
                 EGJDCreatePanelArray jigData = this.JigData as EGJDCreatePanelArray;
                 EGSPanelsArray arr = jigData.PanelArray;
                 bool IsStaggered = arr.PlacementPref.IsPLStaggered;
-                var panelPlace = jigData.SolarPlane;
                 EGID panelSpecId = jigData.PanelArray.PanelSpecId;
                 if (panelSpecId != EGID.NullID)
                 {
@@ -144,7 +143,7 @@ namespace EGSolarCad
                         double RowSpacing = pSpec.Width;
                         double ColumnSpacing = pSpec.Height;
                         this.SupportPlane = jigData.SupportPlane;
-                        IEnumerable<IEnumerable<Point3d>> BdryPtsLst = jigData.BoundingPointsLst; ;
+                        IEnumerable<IEnumerable<Point3d>> BdryPtsLst = jigData.BoundingPointsLst;
                         Teigha.Geometry.Plane placementPlane = jigData.PanelPlacementPlane;
                         double projRS = arr.PanelSpacing.RowSpacing;
                         double projCS = arr.PanelSpacing.ColumnSpacing;
@@ -175,8 +174,6 @@ namespace EGSolarCad
         /// </summary>
         public override void Stop()
         {
-            Bricscad.ApplicationServices.Document doc = Application.DocumentManager.MdiActiveDocument;
-            Bricscad.EditorInput.Editor ed = doc.Editor;
             EGJDCreatePanelArray jd = this.JigData as EGJDCreatePanelArray;
             jd.PanelInstCadData = m_lstPanelInsts;
         }
@@ -187,8 +184,6 @@ namespace EGSolarCad
         /// </summary>
         public override bool WorldDraw(Teigha.GraphicsInterface.WorldDraw draw)
         {
-            System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
-            stopwatch.Start();
             foreach (var panelData in m_lstPanelInsts)
             {
                 Point3dCollection boundary = panelData.GetPanelBoundary();
@@ -197,7 +192,6 @@ namespace EGSolarCad
                 Teigha.GraphicsInterface.WorldGeometry geometry = draw.Geometry;
                 if (geometry != null) geometry.Polyline(poly);
             }
-            stopwatch.Stop();
             return true;
         }
 
