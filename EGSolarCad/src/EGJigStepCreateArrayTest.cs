@@ -64,13 +64,13 @@ namespace EGSolarCad
             Teigha.Geometry.Line3d dragLine = new Teigha.Geometry.Line3d(curPoint, viewDir);
             // An empty or null result means the view ray is parallel to the support plane. The
             // preview is then left unchanged.
-            Point3d[] pl = this.SupportPlane.IntersectWith(dragLine);
+            Point3d[] hits = this.SupportPlane.IntersectWith(dragLine);
             
-            if (pl != null)
+            if (hits != null)
             {
-                if (pl.Any())
+                if (hits.Any())
                 {
-                    Point3d planeIntPoint = pl[0];
+                    Point3d planeIntPoint = hits[0];
                     EGJDCreatePanelArray jd = this.JigData as EGJDCreatePanelArray;
                     EGID panelSpecId = jd.PanelArray.PanelSpecId;
                     if (panelSpecId != EGID.NullID)
@@ -82,8 +82,8 @@ namespace EGSolarCad
                             // that plane's local frame. The calculator works only in 2D, so Z is
                             // dropped and the panel locations come back as plane-local XY.
                             Teigha.Geometry.Plane panelPl = jd.PanelPlacementPlane;
-                            Teigha.Geometry.Matrix3d tr = Teigha.Geometry.Matrix3d.WorldToPlane(panelPl);
-                            Teigha.Geometry.Point3d newPlaneInt = panelPl.GetClosestPointTo(planeIntPoint).GetPoint().TransformBy(tr);
+                            Teigha.Geometry.Matrix3d toPlane = Teigha.Geometry.Matrix3d.WorldToPlane(panelPl);
+                            Teigha.Geometry.Point3d newPlaneInt = panelPl.GetClosestPointTo(planeIntPoint).GetPoint().TransformBy(toPlane);
                             Point2D newPoint = new Point2D(newPlaneInt.X, newPlaneInt.Y);
                             // A location is kept only where every hole's calculator keeps it.
                             // Returned locations get Z = 0 because they are still plane-local.
@@ -138,27 +138,27 @@ namespace EGSolarCad
                     EGSPanelSpec pSpec = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(panelSpecId);
                     if (pSpec != null)
                     {
-                        // Panel width is used as the row pitch and height as the column pitch,
-                        // before the spacing is projected onto the solar plane.
-                        double RowSpacing = pSpec.Width;
-                        double ColumnSpacing = pSpec.Height;
+                        // The panel's sizes, and the array's gaps before they are projected onto
+                        // the solar plane.
+                        double panelWidth = pSpec.Width;
+                        double panelHeight = pSpec.Height;
                         this.SupportPlane = jigData.SupportPlane;
                         IEnumerable<IEnumerable<Point3d>> BdryPtsLst = jigData.BoundingPointsLst;
                         Teigha.Geometry.Plane placementPlane = jigData.PanelPlacementPlane;
-                        double projRS = arr.PanelSpacing.RowSpacing;
-                        double projCS = arr.PanelSpacing.ColumnSpacing;
+                        double rowSpacing = arr.PanelSpacing.RowSpacing;
+                        double columnSpacing = arr.PanelSpacing.ColumnSpacing;
                         double ProjectedRowSpacingAlongSolarPlane;
                         double ProjectedColumnSpacing;
 
-                        EGSolarGeometryHelper.GetProjectedDistanceOnSolarPlane(placementPlane, ColumnSpacing, projRS,
-                            RowSpacing, projCS, out ProjectedRowSpacingAlongSolarPlane, out ProjectedColumnSpacing);
+                        EGSolarGeometryHelper.GetProjectedDistanceOnSolarPlane(placementPlane, panelHeight, rowSpacing,
+                            panelWidth, columnSpacing, out ProjectedRowSpacingAlongSolarPlane, out ProjectedColumnSpacing);
 
                         // Only the row spacing is passed in its projected form. The column spacing
-                        // goes in as the raw array value projCS, and ProjectedColumnSpacing is
+                        // goes in as the raw array value, and ProjectedColumnSpacing is
                         // computed but not used.
-                        CreatePanels(placementPlane, BdryPtsLst, this.SupportPlane, RowSpacing, ColumnSpacing,
+                        CreatePanels(placementPlane, BdryPtsLst, this.SupportPlane, panelWidth, panelHeight,
                             ProjectedRowSpacingAlongSolarPlane,
-                            projCS, IsStaggered);
+                            columnSpacing, IsStaggered);
                     }
                 }
             }
@@ -257,7 +257,7 @@ namespace EGSolarCad
             {
 
                 Point3dCollection pts = new Point3dCollection(points.ToArray());
-                Teigha.DatabaseServices.Polyline3d line1 = new Teigha.DatabaseServices.Polyline3d(Teigha.DatabaseServices.Poly3dType.SimplePoly, pts, true);
+                Teigha.DatabaseServices.Polyline3d polyline = new Teigha.DatabaseServices.Polyline3d(Teigha.DatabaseServices.Poly3dType.SimplePoly, pts, true);
 
                 // Open the Block table for read
                 Teigha.DatabaseServices.BlockTable acBlkTbl;
@@ -270,8 +270,8 @@ namespace EGSolarCad
                                                 OpenMode.ForWrite) as Teigha.DatabaseServices.BlockTableRecord;
 
                 // Add the new object to the block table record and the transaction
-                acBlkTblRec.AppendEntity(line1);
-                acTrans.AddNewlyCreatedDBObject(line1, true);
+                acBlkTblRec.AppendEntity(polyline);
+                acTrans.AddNewlyCreatedDBObject(polyline, true);
 
                 // Save the new object to the database
                 acTrans.Commit();
