@@ -72,13 +72,13 @@ namespace EGSolarCad
                             {
                                 SubentityId sid = full[0].FullSubentityPath.SubentId;
                                 // The path is rebuilt from the solid's id and the chosen subentity
-                                // id, so IsSelectedFaceCoplanarToZAxis can pull that face back out
+                                // id, so IsSelectedFaceFacingUp can pull that face back out
                                 // of the solid.
                                 path = new FullSubentityPath(new ObjectId[]
                                                             {s3d.ObjectId},
                                                             sid);
 
-                                if (IsSelectedFaceCoplanarToZAxis(path))
+                                if (IsSelectedFaceFacingUp(path))
                                 {
                                     Ed.WriteMessage("\nselected face is valid");
                                 }
@@ -105,7 +105,7 @@ namespace EGSolarCad
                                 // without faces makes FirstOrDefault return null.
                                 regionSurface = brep_obj.Faces.FirstOrDefault().Surface as ExternalBoundedSurface;
                             }
-                            var bdryPts = EGSolarGeometryHelper.GetSampledBoundaryTest(regionSurface);
+                            EGSolarGeometryHelper.GetSampledBoundaryTest(regionSurface);
                             tr.Commit();
                             return;
                         }
@@ -134,14 +134,13 @@ namespace EGSolarCad
         /// True only when the face comes back as a Region whose normal has positive Z. A normal of
         /// exactly Z = 0 (vertical face) or negative Z returns false.
         /// </summary>
-        private bool IsSelectedFaceCoplanarToZAxis(FullSubentityPath subEntityPath)
+        private bool IsSelectedFaceFacingUp(FullSubentityPath subEntityPath)
         {
             bool status = false;
             using (var tr = Db.TransactionManager.StartTransaction())
             {
                 ObjectId[] ids = subEntityPath.GetObjectIds();
                 Entity solidObj = tr.GetObject(ids[0], OpenMode.ForWrite) as Entity;
-                SubentityId subentId = subEntityPath.SubentId;
                 using (var face = solidObj.GetSubentity(subEntityPath))
                 {
                     Teigha.DatabaseServices.Region solidFace = face as Teigha.DatabaseServices.Region;
