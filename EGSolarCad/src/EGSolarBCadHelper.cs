@@ -54,17 +54,17 @@ namespace EGSolarCad
         /// </summary>
         public static void CreateUpdateArrayModel(EGSPanelsArray arr)
         {
-            ObjectId TransformedArrayBlockId;
+            ObjectId arrayBlockId;
             ObjectId existingArrayBlockId = ERXBcadHelper.GetBlockByName(arr.InvariantName);
             if (!existingArrayBlockId.IsNull)
             {
                 ERXBcadHelper.EraseEntity(existingArrayBlockId);
             }
-            TransformedArrayBlockId = GetArrayBlock(arr);
+            arrayBlockId = GetArrayBlock(arr);
             // The array block holds panels at their own Location3D. The insert is moved only by
             // the array's Location3D.
             Matrix3d transMatrix = Matrix3d.Displacement(arr.Location3D.ToBcadPoint3d().GetAsVector());
-            ObjectId insertedArrayId = ERXBcadHelper.InsertBlockInModelSpace(TransformedArrayBlockId,transMatrix);
+            ObjectId insertedArrayId = ERXBcadHelper.InsertBlockInModelSpace(arrayBlockId,transMatrix);
             ERXXDataHelper.SetXData(insertedArrayId, ERXXDataHelper.EGInvariantName, arr.InvariantName);
             // Records the new reference so later picks can map the CAD id back to the array name.
             EGBCadBridge.AllObjIDNameCollection.Add(insertedArrayId, arr.InvariantName);
