@@ -43,7 +43,7 @@ namespace EGSolarCad
                     {
                         throw new System.Runtime.Serialization.SerializationException("The stored data is not a readable project.");
                     }
-                    // initialize EGSolarApp
+                    // initialize GarteBexApp
                     GarteBexApp.Instance().InitializeDocument(EGDoc);
                 }
                 
