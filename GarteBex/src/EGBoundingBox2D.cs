@@ -125,17 +125,17 @@ namespace GarteBex
             else
             {
                 // utilising the case of Both pts outside of BB
-                Point2D bltop = new Point2D(this.MinX, this.MinY);
-                Point2D brtop = new Point2D(this.MaxX, this.MinY);
-                Point2D bbottom = new Point2D(this.MaxX, this.MaxY);
-                Point2D btleft = new Point2D(this.MinX, this.MaxY);
+                Point2D bottomLeft = new Point2D(this.MinX, this.MinY);
+                Point2D bottomRight = new Point2D(this.MaxX, this.MinY);
+                Point2D topRight = new Point2D(this.MaxX, this.MaxY);
+                Point2D topLeft = new Point2D(this.MinX, this.MaxY);
 
                 // Both ends are outside here. segBox is the segment's own extent, used to compare
                 // the two ranges.
                 EGBoundingBox2D segBox = new EGBoundingBox2D(pt1, pt2);
                 //Check inclusion of BB inside Seg & vice versa.
-                if ((!segBox.IsPointInside(bltop)) && (!segBox.IsPointInside(brtop))
-                    && (!segBox.IsPointInside(btleft)) && (!segBox.IsPointInside(bbottom)))
+                if ((!segBox.IsPointInside(bottomLeft)) && (!segBox.IsPointInside(bottomRight))
+                    && (!segBox.IsPointInside(topLeft)) && (!segBox.IsPointInside(topRight)))
                 {
                     if ((this.MinX < segBox.MinX && this.MaxX > segBox.MaxX) ||
                         (this.MinX > segBox.MinX && this.MaxX < segBox.MaxX) ||
@@ -183,15 +183,15 @@ namespace GarteBex
             else
             {
                 // utilising the case of Both pts outside of BB
-                Point2D bltop = new Point2D(this.MinX, this.MinY);
-                Point2D brtop = new Point2D(this.MaxX, this.MinY);
-                Point2D bbottom = new Point2D(this.MaxX, this.MaxY);
-                Point2D btleft = new Point2D(this.MinX, this.MaxY);
+                Point2D bottomLeft = new Point2D(this.MinX, this.MinY);
+                Point2D bottomRight = new Point2D(this.MaxX, this.MinY);
+                Point2D topRight = new Point2D(this.MaxX, this.MaxY);
+                Point2D topLeft = new Point2D(this.MinX, this.MaxY);
 
                 EGBoundingBox2D segBox = new EGBoundingBox2D(pt1, pt2);
                 //Check inclusion of BB inside Seg & vice versa.
-                if ((!segBox.IsPointInside(bltop)) && (!segBox.IsPointInside(brtop))
-                    && (!segBox.IsPointInside(btleft))&& (!segBox.IsPointInside(bbottom)))
+                if ((!segBox.IsPointInside(bottomLeft)) && (!segBox.IsPointInside(bottomRight))
+                    && (!segBox.IsPointInside(topLeft))&& (!segBox.IsPointInside(topRight)))
                 {
                     // One range strictly containing the other on either axis is the only way to
                     // cross when no box corner lies in the segment's extent.
@@ -222,25 +222,24 @@ namespace GarteBex
         {
             bool bDoesIntersect = false;
 
-            Point2D bltop = new Point2D(this.MinX, this.MinY);
-            Point2D brtop = new Point2D(this.MaxX, this.MinY);
-            Point2D bbottom = new Point2D(this.MaxX, this.MaxY);
-            Point2D btleft = new Point2D(this.MinX, this.MaxY);
+            Point2D bottomLeft = new Point2D(this.MinX, this.MinY);
+            Point2D bottomRight = new Point2D(this.MaxX, this.MinY);
+            Point2D topRight = new Point2D(this.MaxX, this.MaxY);
+            Point2D topLeft = new Point2D(this.MinX, this.MaxY);
 
             LineSegment2D segA = new LineSegment2D(pt1, pt2);
-            LineSegment2D segBLeft = new LineSegment2D(bltop, btleft);
-            LineSegment2D segBRight = new LineSegment2D(brtop, bbottom);
-            LineSegment2D segBBottom = new LineSegment2D(btleft, bbottom);
-            LineSegment2D segBTop = new LineSegment2D(bltop, brtop);
+            LineSegment2D segBLeft = new LineSegment2D(bottomLeft, topLeft);
+            LineSegment2D segBRight = new LineSegment2D(bottomRight, topRight);
+            LineSegment2D segBTop = new LineSegment2D(topLeft, topRight);
+            LineSegment2D segBBottom = new LineSegment2D(bottomLeft, bottomRight);
            
-            Point2D pTModel1, pTModel2, pTModel3, pTModel4;
             // TryIntersect takes a 0.5 degree angle tolerance, so segments almost parallel to an
             // edge are treated as parallel and report no crossing.
             Angle epsilon = Angle.FromDegrees(0.5);
-            bDoesIntersect = segA.TryIntersect(segBLeft, out pTModel1, epsilon) ||
-                             segA.TryIntersect(segBRight, out pTModel2, epsilon) ||
-                              segA.TryIntersect(segBBottom, out pTModel3, epsilon) ||
-                              segA.TryIntersect(segBTop, out pTModel4, epsilon);
+            bDoesIntersect = segA.TryIntersect(segBLeft, out _, epsilon) ||
+                             segA.TryIntersect(segBRight, out _, epsilon) ||
+                              segA.TryIntersect(segBTop, out _, epsilon) ||
+                              segA.TryIntersect(segBBottom, out _, epsilon);
            
             return bDoesIntersect;
         }
@@ -257,21 +256,21 @@ namespace GarteBex
             Angle epsilon = Angle.FromDegrees(0.5);
             List<LineSegment2D> segs = Edges.ToList();
 
-            Point2D bltop = new Point2D(box.MinX, box.MinY);
-            Point2D brtop = new Point2D(box.MaxX, box.MinY);
-            Point2D bbottom = new Point2D(box.MaxX, box.MaxY);
-            Point2D btleft = new Point2D(box.MinX, box.MaxY);
+            Point2D bottomLeft = new Point2D(box.MinX, box.MinY);
+            Point2D bottomRight = new Point2D(box.MaxX, box.MinY);
+            Point2D topRight = new Point2D(box.MaxX, box.MaxY);
+            Point2D topLeft = new Point2D(box.MinX, box.MaxY);
 
-            LineSegment2D segBLeft = new LineSegment2D(bltop, btleft);
-            LineSegment2D segBRight = new LineSegment2D(brtop, bbottom);
-            LineSegment2D segBBottom = new LineSegment2D(btleft, bbottom);
-            LineSegment2D segBTop = new LineSegment2D(bltop, brtop);
+            LineSegment2D segBLeft = new LineSegment2D(bottomLeft, topLeft);
+            LineSegment2D segBRight = new LineSegment2D(bottomRight, topRight);
+            LineSegment2D segBTop = new LineSegment2D(topLeft, topRight);
+            LineSegment2D segBBottom = new LineSegment2D(bottomLeft, bottomRight);
 
             List<LineSegment2D> bBSegs = new List<LineSegment2D>();
             bBSegs.Add(segBLeft);
             bBSegs.Add(segBRight);
-            bBSegs.Add(segBBottom);
             bBSegs.Add(segBTop);
+            bBSegs.Add(segBBottom);
             foreach (LineSegment2D seg in segs)
             {
                 foreach (LineSegment2D bSeg in bBSegs)
