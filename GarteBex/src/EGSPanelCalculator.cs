@@ -21,10 +21,10 @@ namespace GarteBex
         Polygon2D m_Bdry;
         EGBoundingBox2D m_BdryBB;
         bool IsStaggeredPanel;
-        IEnumerable<Point2D> m_bdryVertices = Enumerable.Empty<Point2D>();
+        IEnumerable<Point2D> m_holeVertices = Enumerable.Empty<Point2D>();
 
         public EGSPanelCalculator(Polygon2D bdry, double panelWidth,
-            double panelLength, double RowSpacingAlongSolarPlane, double ColumnSpacing,bool IsStaggered,IEnumerable<Point2D> bdry1)
+            double panelLength, double RowSpacingAlongSolarPlane, double ColumnSpacing,bool IsStaggered,IEnumerable<Point2D> holeBdry)
         {
             m_Bdry = bdry;
             m_PanelLength = panelLength;
@@ -37,7 +37,7 @@ namespace GarteBex
             // gives a step of 2.5 between panel origins.
             m_Xoffset = m_PanelWidth + m_CoulmnSpacing;
             m_Yoffset = m_PanelLength + m_RowSpacing ;
-            m_bdryVertices = bdry1;
+            m_holeVertices = holeBdry;
         }
 
         /// <summary>
@@ -157,19 +157,19 @@ namespace GarteBex
                         EGBoundingBox2D panelBdryBox = new EGBoundingBox2D(BLpt, TRpt);
                         if (m_Bdry.EnclosesPoint(BLpt) && m_Bdry.EnclosesPoint(BTpt) && m_Bdry.EnclosesPoint(BRpt) && m_Bdry.EnclosesPoint(TRpt))
                         {
-                            if (m_bdryVertices.Any())
+                            if (m_holeVertices.Any())
                             {
-                                Polygon2D bdry2d = new Polygon2D(m_bdryVertices);
-                                if (!panelBdryBox.AreAllPointsInside(m_bdryVertices))
+                                Polygon2D bdry2d = new Polygon2D(m_holeVertices);
+                                if (!panelBdryBox.AreAllPointsInside(m_holeVertices))
                                 {
                                     if(!(bdry2d.EnclosesPoint(BLpt) && bdry2d.EnclosesPoint(BTpt) 
                                         && bdry2d.EnclosesPoint(BRpt) && bdry2d.EnclosesPoint(TRpt)))
                                     {
-                                        int n = m_bdryVertices.Count();
+                                        int n = m_holeVertices.Count();
                                         bool crosses = false;
                                         for (int i = 0; i < n && !crosses; i++)
                                         {
-                                            crosses = panelBdryBox.CheckSegIntersection(m_bdryVertices.ElementAt((i + 1) % n), m_bdryVertices.ElementAt(i));
+                                            crosses = panelBdryBox.CheckSegIntersection(m_holeVertices.ElementAt((i + 1) % n), m_holeVertices.ElementAt(i));
                                         }
                                         if (!crosses)
                                         {
@@ -369,9 +369,9 @@ namespace GarteBex
                 // touching the line at an endpoint are still intersected.
                 if (!prevpt.Equals(pt) && !CheckPointLiesOnSameSideOfYDatum(prevpt, pt, currY))
                 {
-                    Line2D m_bdryseg = new Line2D(prevpt,pt);
+                    Line2D bdryseg = new Line2D(prevpt,pt);
 
-                    var intersectionPt = scanline.IntersectWith(m_bdryseg);
+                    var intersectionPt = scanline.IntersectWith(bdryseg);
                     if (intersectionPt.HasValue)
                     {
                         intersingPtColl.Add(intersectionPt.Value);
