@@ -68,26 +68,26 @@ namespace GarteBex
         /// </summary>
         public void PublishPanelLibraries(IEnumerable<EGPanelLibrary> libs)
         {
-            List<EGPanelLibrary> nullList = new List<EGPanelLibrary>();
-            foreach (EGPanelLibrary i in libs)
+            List<EGPanelLibrary> emptyLibs = new List<EGPanelLibrary>();
+            foreach (EGPanelLibrary lib in libs)
             {
-                if (i.PanelSpecs.Any())
+                if (lib.PanelSpecs.Any())
                 {
-                    i.PublishPanelLibrary();
+                    lib.PublishPanelLibrary();
                 }
                 else
                 {
-                    nullList.Add(i);
+                    emptyLibs.Add(lib);
                 }
             }
-            if (nullList.Any())
+            if (emptyLibs.Any())
             {
-                string names = string.Join(",", nullList.Select(x => x.Name));
+                string names = string.Join(",", emptyLibs.Select(x => x.Name));
                 GarteBexApp.Instance().UserResponse.
                     ShowErrorMessage(
                     $"Following panel libraries do not contain panel specifications, hence will not be saved \n{names}", "EG Panel library");
                 // Empty libraries are removed from the manager and their CSV files are deleted.
-                GarteBexApp.Instance().LibManager.RemoveLibs(nullList);
+                GarteBexApp.Instance().LibManager.RemoveLibs(emptyLibs);
             }
         }
 
@@ -99,10 +99,10 @@ namespace GarteBex
         {
             // Copied first because the source may be a live query over the list being changed,
             // such as markedLibs.
-            List<EGPanelLibrary> lstNull = libs.ToList();
-            foreach (EGPanelLibrary i in lstNull)
+            List<EGPanelLibrary> libsCopy = libs.ToList();
+            foreach (EGPanelLibrary lib in libsCopy)
             {
-                this.RemovePanelLibraryActual(i.Name);
+                this.RemovePanelLibraryActual(lib.Name);
             }
         }
 
@@ -120,9 +120,9 @@ namespace GarteBex
             }
             else
             {
-                foreach (EGPanelLibrary i in markedLibs)
+                foreach (EGPanelLibrary lib in markedLibs)
                 {
-                    i.SetIsMarkedAsDeleted(false);
+                    lib.SetIsMarkedAsDeleted(false);
                 }
             }
             this.OnPropertyChangedNoUpdate("ManufacturerList");
@@ -218,7 +218,6 @@ namespace GarteBex
                 {
                     EGLibSchemaValidator validator = new EGLibSchemaValidator();
                     var errorTypes = validator.ValidateCSVSchema(csvdata);
-                    var info = validator.CurrentLibraryInfo;
                     if (!errorTypes.Any())
                     {
                         pLib = this.CreateLibrary(nameOnly, validator.CurrentLibraryInfo);
@@ -243,8 +242,7 @@ namespace GarteBex
        
         private EGPanelLibrary CreateLibrary(string libName , EGLibraryInfo libInfo)
         {
-            EGPanelLibrary pLib = null;
-            pLib = new EGPanelLibrary(libName, true, libInfo);
+            EGPanelLibrary pLib = new EGPanelLibrary(libName, true, libInfo);
   
             this.AddPanelLibraryInternal(pLib);
             return pLib;
