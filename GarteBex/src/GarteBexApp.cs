@@ -38,9 +38,9 @@ namespace GarteBex
             TheDocument.SetDefaultSetting();
         }
 
-        public void InitializeDocument(GarteBexDocument abc)
+        public void InitializeDocument(GarteBexDocument document)
         {
-            TheDocument = abc;
+            TheDocument = document;
             TheDocument.PostProcessSet();
         }
 

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using static GarteBex.EGSLibraryDetailsMemento;
 using IOPath = System.IO.Path;
 
 namespace GarteBex
@@ -144,8 +143,8 @@ namespace GarteBex
 
             if(CurrentPanelLibrary == null)
             {
-                var abc = new EGLibraryInfo("Local", SelectedCurrency, m_PanelSpecs);
-                CurrentPanelLibrary = new EGPanelLibrary("LocalLib", true, abc);
+                var libInfo = new EGLibraryInfo("Local", SelectedCurrency, m_PanelSpecs);
+                CurrentPanelLibrary = new EGPanelLibrary("LocalLib", true, libInfo);
                 CurrentPanelLibrary.PostProcessSet();
             }
 
@@ -354,7 +353,7 @@ namespace GarteBex
 
                         foreach(EGProjectEnergyMonthlyData dt in arrData)
                         {
-                            sumJ = sumJ + dt.JanData; ;
+                            sumJ = sumJ + dt.JanData;
                             sumF = sumF + dt.FebData;
                             sumM = sumM + dt.MarData;
                             sumA = sumA + dt.AprData;
@@ -430,7 +429,7 @@ namespace GarteBex
 
                         foreach (EGProjectEnergyMonthlyData dt in arrData)
                         {
-                            sumJ = sumJ + dt.JanData; ;
+                            sumJ = sumJ + dt.JanData;
                             sumF = sumF + dt.FebData;
                             sumM = sumM + dt.MarData;
                             sumA = sumA + dt.AprData;
@@ -506,7 +505,7 @@ namespace GarteBex
 
                         foreach (EGProjectEnergyMonthlyData dt in arrData)
                         {
-                            sumJ = sumJ + dt.JanData; ;
+                            sumJ = sumJ + dt.JanData;
                             sumF = sumF + dt.FebData;
                             sumM = sumM + dt.MarData;
                             sumA = sumA + dt.AprData;
@@ -706,8 +705,7 @@ namespace GarteBex
             {
                 if(CurrentPanelLibrary == null || CurrentPanelLibrary.Compare(pl) == false)
                 {
-                    var cloned = pl.Clone();
-                    CurrentPanelLibrary = cloned;
+                    CurrentPanelLibrary = pl.Clone();
                 }
             }
         }
