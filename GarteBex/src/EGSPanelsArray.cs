@@ -211,10 +211,10 @@ namespace GarteBex
             get
             {
                 var result = "";
-                var emps = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(PanelSpecId);
-                if (emps != null)
+                var panelSpec = GarteBexApp.Instance().TheDocument.CurrentPanelLibrary.GetPanelSpec(PanelSpecId);
+                if (panelSpec != null)
                 {
-                    result = emps.Name;
+                    result = panelSpec.Name;
                 }
                 return result;
             }
@@ -510,12 +510,12 @@ namespace GarteBex
             double capacity = 0.0;
             foreach (KeyValuePair<EGID, int> keyValue in GetPanelsCount())
             {
-                decimal count = new decimal();
+                decimal acSum = new decimal();
                 if (this.ArrayEnergyInfo != null && this.ArrayEnergyInfo.SolarACMonthlyData != null && this.ArrayEnergyInfo.SolarACMonthlyData.Any())
                 {
-                    count = this.ArrayEnergyInfo.SolarACMonthlyData.Sum();
+                    acSum = this.ArrayEnergyInfo.SolarACMonthlyData.Sum();
                 }
-                capacity = (double)count;
+                capacity = (double)acSum;
             }
             this.TotalCapacity = Math.Round(capacity, 2);
         }
