@@ -105,7 +105,7 @@ namespace GarteBex
         public bool IsMarkedAsDeleted { get; private set; }
         #endregion Properties
 
-        #region Column 2
+        #region Units, deleted mark and publishing
         /// <summary>
         /// Passes the post-load step on to every spec.
         /// </summary>
@@ -176,34 +176,27 @@ namespace GarteBex
         {
             StringBuilder sb = new StringBuilder();
 
-            string str0 = $"{"ManufacturerName"},{Manufacturer}";
-            sb.AppendLine(str0);
+            sb.AppendLine($"{"ManufacturerName"},{Manufacturer}");
 
-            string str2 = $"{"Currency"},{Currency}";
-            sb.AppendLine(str2);
+            sb.AppendLine($"{"Currency"},{Currency}");
 
-            string str3 = $"{"UOMLength"},{LengthUOM}";
-            sb.AppendLine(str3);
+            sb.AppendLine($"{"UOMLength"},{LengthUOM}");
 
-            string str4 = $"{"UOMWeight"},{WeightUOM}";
-            sb.AppendLine(str4);
+            sb.AppendLine($"{"UOMWeight"},{WeightUOM}");
 
-            string str5 = $"{"UOMCapacity"},{CapacityUOM}";
-            sb.AppendLine(str5);
+            sb.AppendLine($"{"UOMCapacity"},{CapacityUOM}");
 
-            string str1 = $"{"PanelName"},{"Width"},{"Height"},{"Thickness"},{"IncidentAngleRange"},{"Capacity"},{"Weight"},{"PartNumber"},{"Cost"}";
-            sb.AppendLine(str1);
+            sb.AppendLine($"{"PanelName"},{"Width"},{"Height"},{"Thickness"},{"IncidentAngleRange"},{"Capacity"},{"Weight"},{"PartNumber"},{"Cost"}");
 
             foreach (var ps in PanelSpecs)
             {
-                string pStr = FormattableString.Invariant($"{ps.Name},{ps.Width},{ps.Height},{ps.Thickness},{ps.AngleRangeDeg},{ps.Capacity},{ps.Weight},{ps.PartNumber},{ps.Cost}");
-                sb.AppendLine(pStr);
+                sb.AppendLine(FormattableString.Invariant($"{ps.Name},{ps.Width},{ps.Height},{ps.Thickness},{ps.AngleRangeDeg},{ps.Capacity},{ps.Weight},{ps.PartNumber},{ps.Cost}"));
             }
             return sb.ToString();
         }
-        #endregion Column 2
+        #endregion Units, deleted mark and publishing
 
-        #region Column 3
+        #region Currency, name and panel specs
 
         public void SetCurrency(string curr)
         {
@@ -256,7 +249,7 @@ namespace GarteBex
             return startid + 1;
         }
 
-        #endregion Column 3
+        #endregion Currency, name and panel specs
 
         #region Private Members
         private List<EGSPanelSpec> m_PanelSpecs = new List<EGSPanelSpec>();
