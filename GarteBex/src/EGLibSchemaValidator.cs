@@ -50,12 +50,12 @@ namespace GarteBex
         private string[] ValidateAndExtractLibInfoParameters(string[] csvData, List<EGError> errorInfo)
         {
             string[] libProperties = new string[5];
-            int ids = 0;
+            int index = 0;
             foreach (var sch in this.SchemaMap)
             {
                 // A line with no comma makes index 1 throw; ValidateCSVSchema catches this and
                 // reports the file as incorrect.
-                string[] conts = csvData[ids].Split(',');
+                string[] conts = csvData[index].Split(',');
                 string strVal = conts[ParameterValueLocation];
                 if(conts[ParameterLocation] != sch.Key || string.IsNullOrWhiteSpace(strVal))
                 {
@@ -63,9 +63,9 @@ namespace GarteBex
                 }
                 else
                 {
-                    libProperties[ids] = strVal;
+                    libProperties[index] = strVal;
                 }
-                ++ids;
+                ++index;
             }
             return libProperties;
         }

@@ -14,14 +14,14 @@ namespace GarteBex
         public bool IsEast { get; private set; }
         public Vector3D GeograhicNorth { get; private set; }
 
-        public EGSLocationDetailsMemento(string name, double LD, double LongitudeDegree, bool north, bool east, Vector3D GN)
+        public EGSLocationDetailsMemento(string name, double lattitudeDeg, double LongitudeDegree, bool north, bool east, Vector3D geograhicNorth)
         {
             this.Name = name;
-            this.LattitudeDeg = LD;
+            this.LattitudeDeg = lattitudeDeg;
             this.LongitudeDeg = LongitudeDegree;
             this.IsNorth = north;
             this.IsEast = east;
-            this.GeograhicNorth = GN;
+            this.GeograhicNorth = geograhicNorth;
         }
     }
 }

@@ -128,9 +128,9 @@ namespace GarteBex
         {
             UnitWidthDir = widthori;
         }
-        public void SetUnitHeightDirAbs(UnitVector3D nor)
+        public void SetUnitHeightDirAbs(UnitVector3D heightori)
         {
-            UnitHeightDir = nor;
+            UnitHeightDir = heightori;
         }
 
     }
