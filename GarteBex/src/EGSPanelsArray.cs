@@ -647,7 +647,7 @@ namespace GarteBex
                 double lon = locDetails.IsEast ? locDetails.LongitudeDeg : -locDetails.LongitudeDeg;
                 double size_kW = this.ArrayDCCapacity;
                 double azimuth = this.AzimuthDeg;
-                int location_type = 1;
+                int module_type = 1;
                 int arraytype = 0;
                 double system_losses = doc.EnergyAnalysis.SystemLosses;
                 double dc_ac_ratio = doc.EnergyAnalysis.DCToACSizeRatio;
@@ -656,7 +656,7 @@ namespace GarteBex
                 // connection, and the status stays Notdone.
                 try
                 {
-                    var energyInfo = new EGEnergySimulation.EnergyDataFromPVWatts(apiKey, lat, lon, size_kW, azimuth, TiltDeg, location_type,
+                    var energyInfo = new EGEnergySimulation.EnergyDataFromPVWatts(apiKey, lat, lon, size_kW, azimuth, TiltDeg, module_type,
                     arraytype, system_losses, dc_ac_ratio, inv_eff);
 
                     string error = energyInfo.Errors;

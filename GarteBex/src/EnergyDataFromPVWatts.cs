@@ -18,11 +18,11 @@ namespace EGEnergySimulation
         public static string BaseURL => Environment.GetEnvironmentVariable("PVWATTS_URL") ?? "https://developer.nrel.gov/api/pvwatts/v6.xml";
 
         public EnergyDataFromPVWatts(string apiKey, double lat, double lon, double size_kW, double azimuth, double tilt,
-            int location_type, int arraytype, double system_losses, double dc_ac_ratio, double inv_eff)
+            int module_type, int arraytype, double system_losses, double dc_ac_ratio, double inv_eff)
         {
             string url = string.Format(CultureInfo.InvariantCulture,
                 "{0}?api_key={1}&lat={2}&lon={3}&system_capacity={4}&azimuth={5}&tilt={6}&module_type={7}&array_type={8}&losses={9}&dc_ac_ratio={10}&inv_eff={11}",
-                BaseURL, Uri.EscapeDataString(apiKey ?? ""), lat, lon, size_kW, azimuth, tilt, location_type, arraytype, system_losses, dc_ac_ratio, inv_eff);
+                BaseURL, Uri.EscapeDataString(apiKey ?? ""), lat, lon, size_kW, azimuth, tilt, module_type, arraytype, system_losses, dc_ac_ratio, inv_eff);
             try
             {
                 using (var client = new WebClient())
