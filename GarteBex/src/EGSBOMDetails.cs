@@ -228,10 +228,7 @@ namespace GarteBex
                     string partDescription = GetPanelDescription(panel);
                     int quantity = p.Value;
                     double unitPrice = panel.Cost;
-                    if (this != null)
-                    {
-                        this.AddAutomaticParts(new EGSBomLineItem(partNumber, partDescription, quantity, unitPrice, isManual));
-                    }
+                    this.AddAutomaticParts(new EGSBomLineItem(partNumber, partDescription, quantity, unitPrice, isManual));
                 }
             }
         }
