@@ -114,7 +114,7 @@ namespace GarteBex
                     }
                 }
             }
-            catch(Exception Ex)
+            catch(Exception)
             {
                 EGLogger.Instance().Log.Info("");
             }
